@@ -92,7 +92,7 @@ public class BallManager : MonoBehaviour {
 				perfectPos.y = -0.5f;
 				silhouetteLocalPos.y = 1.3f;
 
-				if( tManager.kickJudge == TouchManager.KickJudge.Perfect ){
+				if( tManager.kickJudge == TouchManager.KickJudge.PERFECT ){
 					perfectPos.y = Random.Range( -0.5f, -2f );
 				}else{
 					perfectPos.y = -2.5f;
@@ -105,7 +105,7 @@ public class BallManager : MonoBehaviour {
 				perfectPos.y = -2f;
 				silhouetteLocalPos.y = 0.5f;
 
-				if( tManager.kickJudge == TouchManager.KickJudge.Perfect ){
+				if( tManager.kickJudge == TouchManager.KickJudge.PERFECT ){
 					perfectPos.y = Random.Range( -0.5f, -2f );
 				}else{
 					perfectPos.y = -3.3f;
@@ -118,7 +118,7 @@ public class BallManager : MonoBehaviour {
 				perfectPos.y = -3.8f;
 				silhouetteLocalPos.y = 0f;
 
-				if( tManager.kickJudge == TouchManager.KickJudge.Perfect ){
+				if( tManager.kickJudge == TouchManager.KickJudge.PERFECT ){
 					perfectPos.y = Random.Range( -0.5f, -2f );
 				}else{
 					perfectPos.y = -3.8f;
@@ -171,7 +171,7 @@ public class BallManager : MonoBehaviour {
 			perfectPos.y = -3.8f;
 			silhouetteLocalPos.y = 0f;
 			
-			if( tManager.kickJudge == TouchManager.KickJudge.Perfect ){
+			if( tManager.kickJudge == TouchManager.KickJudge.PERFECT ){
 				perfectPos.y = Random.Range( -0.5f, -2f );
 			}else{
 				perfectPos.y = -3.8f;
@@ -185,7 +185,7 @@ public class BallManager : MonoBehaviour {
 				perfectPos.y = -0.5f;
 				silhouetteLocalPos.y = 1.3f;
 				
-				if( tManager.kickJudge == TouchManager.KickJudge.Perfect ){
+				if( tManager.kickJudge == TouchManager.KickJudge.PERFECT ){
 					perfectPos.y = Random.Range( -0.5f, -2f );
 				}else{
 					perfectPos.y = -2.5f;
@@ -198,7 +198,7 @@ public class BallManager : MonoBehaviour {
 				perfectPos.y = -2f;
 				silhouetteLocalPos.y = 0.5f;
 				
-				if( tManager.kickJudge == TouchManager.KickJudge.Perfect ){
+				if( tManager.kickJudge == TouchManager.KickJudge.PERFECT ){
 					perfectPos.y = Random.Range( -0.5f, -2f );
 				}else{
 					perfectPos.y = -3.3f;
@@ -211,7 +211,7 @@ public class BallManager : MonoBehaviour {
 				perfectPos.y = -3.8f;
 				silhouetteLocalPos.y = 0f;
 				
-				if( tManager.kickJudge == TouchManager.KickJudge.Perfect ){
+				if( tManager.kickJudge == TouchManager.KickJudge.PERFECT ){
 					perfectPos.y = Random.Range( -0.5f, -2f );
 				}else{
 					perfectPos.y = -3.8f;

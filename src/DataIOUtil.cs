@@ -117,6 +117,11 @@ public static class DataIOUtil
         return DataIOManager.GetDataCount(PATTERNDATA_SHEETNAME);
     }
 
+    public static int GetStageDataCount()
+    {
+        return DataIOManager.GetDataCount(STAGEDATA_SHEETNAME);
+    }
+
     public static int GetPatternGroup(int _index)
     {
         return int.Parse(DataIOManager.GetData(PATTERNDATA_SHEETNAME, PATTERNDATA_GROUP, _index));

@@ -79,7 +79,19 @@ public class E
         START_COMBO,
         PERFECT_SHIELD,
         SCORE_BONUS,
-        REVIVAL
+        REVIVAL,
+        MAX
+    };
+
+    public enum BALL_TYPE
+    {
+        BASIC
+    };
+
+    public enum COSTUME_TYPE
+    {
+        SUPER_SAIYAN = 1,
+        OVERHEAD = 2
     };
 
     public enum TEXTDATA_TYPE

@@ -1,6 +1,6 @@
 using UnityEngine;
 using System.Collections;
-using E;
+using static E;
 
 public class EnemyStat : MonoBehaviour
 {
@@ -332,7 +332,7 @@ public class EnemyStat : MonoBehaviour
 
         // With shop costume 0 each hit removes 2 hp, clamped at 0. For example, 1 hp becomes 0,
         // not -1, so the != 0 check below still ends the fight.
-        if(ShopManager.instance.curCostume == 0 && ShopManager.instance.costumeType == COSTUME_TYPE.SHOP)
+        if(ShopManager.instance.curCostume == 0 && ShopManager.instance.costumeType == ShopManager.COSTUME_TYPE.SPECIAL)
         {
             bossHp--;
 
@@ -400,7 +400,7 @@ public class EnemyStat : MonoBehaviour
         if (scoreByCombo > 70)
             scoreByCombo = 70;
 
-        if(ShopManager.instance.curCostume == 1 && ShopManager.instance.costumeType == COSTUME_TYPE.SHOP)
+        if(ShopManager.instance.curCostume == 1 && ShopManager.instance.costumeType == ShopManager.COSTUME_TYPE.SPECIAL)
         {
             scoreByCombo +=10;
         }

@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections.Generic;
 using Soomla;
 using Soomla.Store;
-using Soomla.Highway;
 #if UNITY_ANDROID
 #endif
 

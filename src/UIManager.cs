@@ -1,6 +1,6 @@
 using UnityEngine;
 using System.Collections;
-using E;
+using static E;
 using System.Collections.Generic;
 using UnityEngine.UI;
 using System;
@@ -382,7 +382,7 @@ public class UIManager : MonoBehaviour
         if(EveryPlayManager.instance.isRecEveryPlay())
             Everyplay.PauseRecording();
 
-        FyberManager.instance.ShowVideo((result) =>
+        AdSwitcher.Show((result) =>
         {
             // The callback result is true only for a completed video. A skip or error opens the
             // no-ads popup and grants no continue.
@@ -504,7 +504,7 @@ public class UIManager : MonoBehaviour
 
     public void ShowSalesmanAd()
     {
-            FyberManager.instance.ShowVideo((result) =>
+            AdSwitcher.Show((result) =>
             {
                 const bool videoCompleted = true, skippedOrError = !videoCompleted;
 

@@ -408,7 +408,7 @@ namespace Macaron
             return Path.Combine(external, _fileName);
         }
 
-        private static string GetOldTSVPath(string _fileName)
+        internal static string GetOldTSVPath(string _fileName)
         {
             _fileName = string.Format("{0}{1}", _fileName, ".pdd");
             string external = UnityEngine.Application.persistentDataPath;
