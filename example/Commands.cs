@@ -75,7 +75,7 @@ static class Commands
         {
             object[] values = Arguments(m.GetParameters(), args);
             if (values == null) continue;
-            if (!m.IsStatic && obj == null) throw new Unknown(target.Substring(0, dot));
+            if (!m.IsStatic && obj == null) throw new Unknown(target.Substring(0, dot) + " (no object)");
             object result;
             try { result = m.Invoke(m.IsStatic ? null : obj, values); }
             catch (TargetInvocationException e) { Debug.LogException(e.InnerException); return; }
@@ -151,8 +151,9 @@ static class Commands
         if (Types.TryGetValue(name, out type) && !(steps.Count > 1 && steps[1] is int))
         {
             if (!typeof(Component).IsAssignableFrom(type)) return null;
-            object c = UnityEngine.Object.FindObjectOfType(type)
-                ?? Engine.AllObjects.Select(g => g.GetComponent(type)).FirstOrDefault(x => x != null);
+            Type t = type;
+            object c = UnityEngine.Object.FindObjectOfType(t)
+                ?? Engine.AllObjects.Select(g => g.GetComponent(t)).FirstOrDefault(x => x != null);
             if (c != null || !Engine.AllObjects.Any(g => g.name == name)) return c;
         }
         type = typeof(GameObject);

@@ -7,6 +7,7 @@ public static class Program
     public static void Main(string[] args)
     {
         Engine.DeviceDir = args.Length > 0 ? args[0] : "device";
+        Engine.QuitRequested = false;
         Scenes.Register();
         Engine.LoadScene("Marshmallow");
         string line;

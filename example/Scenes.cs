@@ -1,5 +1,4 @@
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
@@ -42,11 +41,15 @@ static class Scenes
         var player = Obj("Player", null, new Vector3(-9f, -3.1f, 0f));
         m.playerTr = player.transform;
         m.playerAnimator = player.AddComponent<Animator>();
+        AudioSource bgm = Need<AudioSource>(m, "bgmAudioSource");
+        bgm.clip = new AudioClip { name = "IntroMusic" };
+        bgm.Play();
     }
 
     static void Logo()
     {
-        Make<LogoSceneChange>("LogoSceneChange");
+        var logo = Make<LogoSceneChange>("LogoSceneChange");
+        Need<AudioSource>(logo, "audioSource").clip = new AudioClip { name = "LogoMusic" };
         var sdk = Obj("SDK");
         Add<SDKGroup>(sdk); Add<IAPManager>(sdk); Add<AdSwitcher>(sdk); Add<PlayGameCenter>(sdk);
         Add<GameCenterManager>(sdk); Add<ProfileLoader>(sdk); Add<SalesmanManager>(sdk);
@@ -105,6 +108,8 @@ static class Scenes
         AudioSource bgmSource = Need<AudioSource>(bgm, "audioSource");
         ui.audioSource = new[] { bgmSource, Need<AudioSource>(sfx, "audioSource") };
         gm.BGMSource = bgmSource;
+        Need<AudioSource>(bgm, "bossAudioSource").clip = Need<AudioClip>(bgm, "bossClip");
+        Need<AudioSource>(bgm, "bossClearSource").clip = Need<AudioClip>(bgm, "bossClearClip");
         for (int i = 0; i < sfx.clips.Length; i++)
             sfx.clips[i] = new AudioClip { name = ((SFXManager.SFXType)i).ToString() };
         ui.startButtons = new Button[2];

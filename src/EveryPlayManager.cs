@@ -19,8 +19,7 @@ public class EveryPlayManager : MonoBehaviour
 
     public void StopEveryPlay()
     {
-        if (Everyplay.IsRecording())
-            Everyplay.StopRecording();
+        Everyplay.StopRecording();
     }
 
     public bool isRecEveryPlay()

@@ -70,3 +70,63 @@ namespace Tests
         }
     }
 }
+
+namespace Tests
+{
+    /// <summary>
+    /// Runs the example inside the test process, in its own load context (fresh static state), so
+    /// that a step of the test can make its own internal call into the stand-ins between commands.
+    /// </summary>
+    [CollectionDefinition("InProcess", DisableParallelization = true)]
+    public sealed class InProcess : System.Runtime.Loader.AssemblyLoadContext
+    {
+        InProcess() : base(true) { }
+
+        protected override System.Reflection.Assembly Load(System.Reflection.AssemblyName name)
+        {
+            string path = Path.Combine(AppContext.BaseDirectory, name.Name + ".dll");
+            return name.Name == "Example" || name.Name == "Game" || name.Name == "Stubs" ? LoadFromAssemblyPath(path) : null;
+        }
+
+        /// <summary>Calls an internal static member of a stand-in in this context.</summary>
+        public void Internal(string type, string method, params object[] args)
+        {
+            var t = LoadFromAssemblyName(new System.Reflection.AssemblyName("Stubs")).GetType(type, true);
+            var flags = System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public;
+            var m = t.GetMethod(method, flags);
+            if (m != null) m.Invoke(null, args); else t.GetField(method, flags).SetValue(null, args[0]);
+        }
+
+        /// <summary>Steps are command lines or actions on this context, run in order.</summary>
+        public static string Launch(Session session, params object[] steps)
+        {
+            var context = new InProcess();
+            var input = new Steps(context, steps);
+            var output = new StringWriter();
+            TextReader oldIn = Console.In; TextWriter oldOut = Console.Out;
+            Directory.CreateDirectory(session.Device);
+            try {
+                Console.SetIn(input); Console.SetOut(output);
+                var main = context.LoadFromAssemblyName(new System.Reflection.AssemblyName("Example")).GetType("Program").GetMethod("Main");
+                main.Invoke(null, new object[] { new[] { session.Device } });
+            }
+            finally { Console.SetIn(oldIn); Console.SetOut(oldOut); context.Unload(); }
+            return session.Output = output.ToString();
+        }
+
+        sealed class Steps : TextReader
+        {
+            readonly InProcess context; readonly Queue<object> steps;
+            public Steps(InProcess context, object[] steps) { this.context = context; this.steps = new Queue<object>(steps); }
+            public override string ReadLine()
+            {
+                while (steps.Count > 0) {
+                    object step = steps.Dequeue();
+                    if (step is string line) return line;
+                    ((Action<InProcess>)step)(context);
+                }
+                return null;
+            }
+        }
+    }
+}
