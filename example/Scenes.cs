@@ -54,6 +54,8 @@ static class Scenes
         Add<SDKGroup>(sdk); Add<IAPManager>(sdk); Add<AdSwitcher>(sdk); Add<PlayGameCenter>(sdk);
         Add<GameCenterManager>(sdk); Add<ProfileLoader>(sdk); Add<SalesmanManager>(sdk);
         Add<SolviriaInhouse>(sdk); Add<UnityAnalyticsIntegration>(sdk);
+        // The rating count lives for the launch (its comment), so it sits on the kept SDK object.
+        Add<RatingManager>(sdk);
     }
 
     static void Game()
@@ -69,7 +71,6 @@ static class Scenes
         Make<BonusManager>("BonusManager");
         var coins = Make<CoinAnimManager>("CoinAnimManager");
         Make<RankingManager>("RankingManager");
-        Make<RatingManager>("RatingManager");
         Make<DirectionManager>("DirectionManager");
         var enemies = Make<EnemyManager>("EnemyManager");
         Make<EveryPlayManager>("EveryPlayManager");
