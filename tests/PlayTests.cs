@@ -11,7 +11,7 @@ namespace Tests
     // Command pieces for a run: the title without the permission intro, kicks, misses.
     static class PlaySteps
     {
-        public static readonly string[] Title = { "set SystemInfo.operatingSystem Android OS 5.1 / API-22 (x)", "wait 4" };
+        public static readonly string[] Title = { Session.Api22, "wait 4" };
         public const string Start = "call TouchManager.StartGame";
         public static readonly string[] Miss = { "trigger Judge Ball", "call TouchManager.BallTouch" };
 
@@ -32,20 +32,8 @@ namespace Tests
         public static string[] Cmds(params object[] parts) =>
             parts.SelectMany(p => p is string s ? new[] { s } : (IEnumerable<string>)p).ToArray();
 
-        // Every value shown for a path, in order.
-        public static string[] All(this Session s, string path) =>
-            s.Lines.Where(l => l.StartsWith(path + " = ")).Select(l => l.Substring(path.Length + 3)).ToArray();
-
         public static float Num(string text, int i = 0) =>
             float.Parse(text.Trim('(', ')').Split(',')[i], CultureInfo.InvariantCulture);
-
-        public static int Count(this Session s, string text) => Regex.Matches(s.Output, Regex.Escape(text)).Count;
-
-        public static void Write(Session s, string file, string text)
-        {
-            Directory.CreateDirectory(s.Device);
-            File.WriteAllText(Path.Combine(s.Device, file), text);
-        }
     }
 
     public class PlayKickTests
@@ -60,9 +48,9 @@ namespace Tests
             s.Launch(PlaySteps.Cmds(PlaySteps.Title, PlaySteps.Start,
                 PlaySteps.Kick(), State, PlaySteps.Kick("GoodEarly"), State,
                 "trigger EnemyChecker Bottom", PlaySteps.Kick(), State, "show TouchManager.isShoot"));
-            Assert.Equal(new[] { "10", "20", "30" }, s.All(Score));
-            Assert.Equal(new[] { "1", "0", "1" }, s.All(Combo));
-            Assert.Equal(new[] { "(6.00, 5.00)", "(8.00, 6.00)", "(45.00, 3.00)" }, s.All(Velocity));
+            Assert.Equal(new[] { "10", "20", "30" }, s.Shows(Score));
+            Assert.Equal(new[] { "1", "0", "1" }, s.Shows(Combo));
+            Assert.Equal(new[] { "(6.00, 5.00)", "(8.00, 6.00)", "(45.00, 3.00)" }, s.Shows(Velocity));
             Assert.Equal("True", s.Show("TouchManager.isShoot"));
             Assert.Equal("2", s.Saved("RW_SaveData", "dribble"));
             Assert.Equal("1", s.Saved("RW_SaveData", "shoot"));
@@ -91,13 +79,13 @@ namespace Tests
                 "set TouchManager.isAutoMode false", "set ShopManager.curCostume 1", "set ShopManager.costumeType SPECIAL",
                 PlaySteps.Kick(), sc, PlaySteps.Kick("GoodLate"), sc));
             Assert.Equal("3", s.Show("BoostItemManager.curshieldCount"));
-            Assert.Equal(new[] { "True", "False" }, s.All("BoostItemManager.shieldCountObj.activeSelf"));
+            Assert.Equal(new[] { "True", "False" }, s.Shows("BoostItemManager.shieldCountObj.activeSelf"));
             Assert.Equal("x2", s.Show("BoostItemManager.shieldCountText.text"));
             Assert.Equal("False", s.Show("BoostItemManager.itemInfos[2].IsUse"));
             Assert.Equal("True", s.Show("TouchManager.isCanTouch"));
             Assert.Equal("True", s.Show("TouchManager.isMiss"));
-            Assert.Equal(new[] { "0", "10", "10", "20", "30", "40", "50", "70", "90" }, s.All(Score));
-            Assert.Equal(new[] { "0", "1", "1", "2", "3", "0", "1", "2", "0" }, s.All(Combo));
+            Assert.Equal(new[] { "0", "10", "10", "20", "30", "40", "50", "70", "90" }, s.Shows(Score));
+            Assert.Equal(new[] { "0", "1", "1", "2", "3", "0", "1", "2", "0" }, s.Shows(Combo));
             Assert.Equal("(8.00, 6.00)", s.Show(Velocity));
             s.NoException();
         }
@@ -129,22 +117,22 @@ namespace Tests
                 s.Launch(PlaySteps.Cmds(PlaySteps.Title, PlaySteps.Start, PlaySteps.Kicks(4),
                     "trigger EnemyChecker Bottom", PlaySteps.Kick(), shown, "trigger Ball Bottom", shown,
                     PlaySteps.Kicks(4), "trigger EnemyChecker Bottom[1]", PlaySteps.Kick(), shown, "trigger Ball Bottom[1]", shown));
-                Assert.Equal(new[] { "True", "False", "False", "False" }, s.All(slash));
-                Assert.Equal(new[] { "False", "False", "True", "False" }, s.All(fire));
-                Assert.Equal(new[] { "False", "False", "True", "False" }, s.All(bird));
-                Assert.StartsWith("FireBall ", s.All(sound)[2]);
+                Assert.Equal(new[] { "True", "False", "False", "False" }, s.Shows(slash));
+                Assert.Equal(new[] { "False", "False", "True", "False" }, s.Shows(fire));
+                Assert.Equal(new[] { "False", "False", "True", "False" }, s.Shows(bird));
+                Assert.StartsWith("FireBall ", s.Shows(sound)[2]);
                 s.NoException();
             }
             using (var s = new Session()) {
                 // ball 1 equipped in the shop sheet
-                PlaySteps.Write(s, "RW_BallShopData.macaron", "normal\tball1\tball2\tball3\tball4\tball5\tball6\nFalse\tTrue\tOff\tOff\tOff\tOff\tOff");
+                s.Write("RW_BallShopData.macaron", "normal\tball1\tball2\tball3\tball4\tball5\tball6\nFalse\tTrue\tOff\tOff\tOff\tOff\tOff");
                 string[] fx = PlaySteps.Show("BallEffectManager.smallEffectObjs[1].activeSelf", "BallEffectManager.mediumEffectObjs[1].activeSelf", sound);
                 s.Launch(PlaySteps.Cmds(PlaySteps.Title, PlaySteps.Start, PlaySteps.Kicks(2), "trigger EnemyChecker Bottom", PlaySteps.Kick(), fx,
                     "trigger Ball Bottom", fx, PlaySteps.Kicks(2), "trigger EnemyChecker Bottom[1]", PlaySteps.Kick(), fx, "trigger Ball Bottom[1]", fx));
-                Assert.Equal(new[] { "True", "False", "False", "False" }, s.All("BallEffectManager.smallEffectObjs[1].activeSelf"));
-                Assert.Equal(new[] { "False", "False", "True", "False" }, s.All("BallEffectManager.mediumEffectObjs[1].activeSelf"));
-                Assert.StartsWith("BallEffect2 ", s.All(sound)[0]);
-                Assert.StartsWith("BallEffect2 ", s.All(sound)[2]);
+                Assert.Equal(new[] { "True", "False", "False", "False" }, s.Shows("BallEffectManager.smallEffectObjs[1].activeSelf"));
+                Assert.Equal(new[] { "False", "False", "True", "False" }, s.Shows("BallEffectManager.mediumEffectObjs[1].activeSelf"));
+                Assert.StartsWith("BallEffect2 ", s.Shows(sound)[0]);
+                Assert.StartsWith("BallEffect2 ", s.Shows(sound)[2]);
                 s.NoException();
             }
         }
@@ -167,15 +155,15 @@ namespace Tests
                 PlaySteps.Kick(), "trigger Ball Bottom[1]", "show CoinAnimManager._coinStats[1]._isUse",
                 "call CoinAnimManager._coinStats[0].SetNotUse", PlaySteps.Kick(), "set Bottom[2].transform.position 5,-3.1,0", "trigger Ball Bottom[2]",
                 "show CoinAnimManager._coinTr[0].position"));
-            Assert.Equal(new[] { "True", "False" }, s.All("Bottom.EnemyStat.isUse"));
-            Assert.Equal(new[] { "(-3.00, 0.00)", "(-1.00, 0.00)" }, s.All(v).Take(2));
-            Assert.Equal(new[] { "1", "0" }, s.All("GameManager.enemyCount"));
-            Assert.Equal("20", s.All("GameManager.score")[0]);  // kick 10 + combo score 10
-            Assert.Equal("1", s.All("UIManager.coinText.text")[0]);
+            Assert.Equal(new[] { "True", "False" }, s.Shows("Bottom.EnemyStat.isUse"));
+            Assert.Equal(new[] { "(-3.00, 0.00)", "(-1.00, 0.00)" }, s.Shows(v).Take(2));
+            Assert.Equal(new[] { "1", "0" }, s.Shows("GameManager.enemyCount"));
+            Assert.Equal("20", s.Shows("GameManager.score")[0]);  // kick 10 + combo score 10
+            Assert.Equal("1", s.Shows("UIManager.coinText.text")[0]);
             Assert.Equal("True", s.Show("CoinAnimManager._coinStats[0]._isUse"));
-            Assert.Equal(new[] { "(12.00, 1.00, 0.00)", "(5.00, 1.00, 0.00)" }, s.All("CoinAnimManager._coinTr[0].position"));
+            Assert.Equal(new[] { "(12.00, 1.00, 0.00)", "(5.00, 1.00, 0.00)" }, s.Shows("CoinAnimManager._coinTr[0].position"));
             Assert.Equal("True", s.Show("CoinAnimManager._coinStats[1]._isUse"));
-            Assert.Equal(7f, PlaySteps.Num(s.All(v)[2], 1));
+            Assert.Equal(7f, PlaySteps.Num(s.Shows(v)[2], 1));
             Assert.InRange(PlaySteps.Num(s.Show("BallManager.bRigidbody.velocity")), -9.7f, -9.6f);  // back toward the kicker
             Assert.Equal("False", s.Show("Bottom.EnemyStat.isCheck"));
             Assert.Equal("(0.00, 0.00)", s.Show(v));
@@ -204,16 +192,16 @@ namespace Tests
                 "trigger EnemyChecker Boss1", PlaySteps.Hit("Boss1"), "show " + hp, PlaySteps.Hit("Boss1"), "show " + hp,
                 PlaySteps.Kick(), pay, "trigger Ball Boss1", pay, PlaySteps.Show(hp, "BoostItemManager.boostEffectObjs[0].activeSelf", "EnemyManager.curStage")));
             Assert.True(s.Logged("play bgm - boss"), s.Tail);
-            Assert.Equal(new[] { "5", "0", "3", "1", "0" }, s.All(hp));
-            Assert.Equal(new[] { "True", "False" }, s.All("Boss1.EnemyStat.hpBarObj.activeSelf"));
-            Assert.Equal(new[] { "True", "False" }, s.All("BGMManager.bossAudioSource.isPlaying"));
-            Assert.Equal(new[] { "(-2.50, 0.00)", "(-3.00, 0.00)", "(-6.00, 0.00)" }, s.All(v));  // faster when hurt
+            Assert.Equal(new[] { "5", "0", "3", "1", "0" }, s.Shows(hp));
+            Assert.Equal(new[] { "True", "False" }, s.Shows("Boss1.EnemyStat.hpBarObj.activeSelf"));
+            Assert.Equal(new[] { "True", "False" }, s.Shows("BGMManager.bossAudioSource.isPlaying"));
+            Assert.Equal(new[] { "(-2.50, 0.00)", "(-3.00, 0.00)", "(-6.00, 0.00)" }, s.Shows(v));  // faster when hurt
             Assert.Equal("(0.80, 0.61, 1.00)", s.Show("Boss1.EnemyStat.hpObj.transform.localScale"));
-            Assert.Equal(new[] { "True", "False" }, s.All("GameManager.isBossAppear"));
-            int[] pts = s.All(score).Select(int.Parse).ToArray(), coins = s.All(coin).Select(int.Parse).ToArray();
+            Assert.Equal(new[] { "True", "False" }, s.Shows("GameManager.isBossAppear"));
+            int[] pts = s.Shows(score).Select(int.Parse).ToArray(), coins = s.Shows(coin).Select(int.Parse).ToArray();
             Assert.Equal(new[] { 100, 200 }, new[] { pts[1] - pts[0], pts[3] - pts[2] });
             Assert.Equal(new[] { 6, 6 }, new[] { coins[1] - coins[0], coins[3] - coins[2] });  // 1 for the hit + 5 for the kill
-            Assert.Equal(new[] { "2", "2" }, s.All("EnemyManager.curStage"));
+            Assert.Equal(new[] { "2", "2" }, s.Shows("EnemyManager.curStage"));
             Assert.Equal("-3.5", s.Show("EnemyManager.cha1Speed"));
             Assert.StartsWith("baceClip", s.Show("BGMManager.audioSource.clip"));
             Assert.Equal("True", s.Show("BGMManager.audioSource.isPlaying"));
@@ -236,8 +224,8 @@ namespace Tests
                 PlaySteps.Kicks(1), PlaySteps.Hit("Bottom[1]"), "show " + use0, PlaySteps.Show(digits0),   // combo 3: 20
                 PlaySteps.Kicks(2), PlaySteps.Hit("Bottom[2]"), PlaySteps.Show(digits1),                    // combo 6: 30
                 "call BonusManager.bonusStats[0].Reset", PlaySteps.Kicks(2), PlaySteps.Hit("Bottom[3]"), PlaySteps.Show(digits0)));
-            string D(string p, int k) => s.All(p)[k].Split(' ')[0];
-            Assert.Equal(new[] { "False", "False", "True" }, s.All(use0));
+            string D(string p, int k) => s.Shows(p)[k].Split(' ')[0];
+            Assert.Equal(new[] { "False", "False", "True" }, s.Shows(use0));
             Assert.Equal(new[] { "n2", "n0", "null" }, digits0.Select(p => D(p, 0)));
             Assert.Equal(new[] { "n3", "n0", "null" }, digits1.Select(p => D(p, 0)));
             Assert.Equal(new[] { "n4", "n0", "null" }, digits0.Select(p => D(p, 1)));
@@ -264,16 +252,16 @@ namespace Tests
                 "call UIManager.ShowContinueAd", PlaySteps.Show("UIManager.loadingObj.activeSelf", "PopupManager.isBlockBackKey"), "frames 5",
                 PlaySteps.Show(Popup, "UIManager.loadingObj.activeSelf", "PopupManager.isBlockBackKey", "GameManager.canRevival", "TouchManager.isCanTouch", Scale),
                 "call TouchManager.BallTouch", PlaySteps.Show(Scale, "GameManager.score")));
-            Assert.Equal(new[] { "0", "0", "1", "0", "1" }, s.All(Scale));
+            Assert.Equal(new[] { "0", "0", "1", "0", "1" }, s.Shows(Scale));
             Assert.Equal("True", s.Show("BoostItemManager.revivalParticleObj.activeSelf"));
             Assert.Equal("False", s.Show("BoostItemManager.itemInfos[4].IsUse"));
             Assert.Equal("False", s.Show("BoostItemManager.boostUIObjs[4].activeSelf"));
-            Assert.Equal(new[] { "True", "True" }, s.All("TouchManager.isCanTouch"));
-            Assert.Equal(new[] { "20", "510" }, s.All("GameManager.score"));  // the tap after each comeback is a perfect
+            Assert.Equal(new[] { "True", "True" }, s.Shows("TouchManager.isCanTouch"));
+            Assert.Equal(new[] { "20", "510" }, s.Shows("GameManager.score"));  // the tap after each comeback is a perfect
             Assert.Equal("StumbleBreak", s.Show("Player.Animator.lastPlayed"));
-            Assert.Equal(new[] { "True", "False" }, s.All(Popup));
-            Assert.Equal(new[] { "True", "False" }, s.All("UIManager.loadingObj.activeSelf"));
-            Assert.Equal(new[] { "True", "False" }, s.All("PopupManager.isBlockBackKey"));
+            Assert.Equal(new[] { "True", "False" }, s.Shows(Popup));
+            Assert.Equal(new[] { "True", "False" }, s.Shows("UIManager.loadingObj.activeSelf"));
+            Assert.Equal(new[] { "True", "False" }, s.Shows("PopupManager.isBlockBackKey"));
             Assert.Equal("False", s.Show("GameManager.canRevival"));
             Assert.True(s.Logged("[ApplovinManager] HIDDENINTER"), s.Tail);
             Assert.Equal("0", s.Saved("RW_SaveData", "coin"));
@@ -293,11 +281,11 @@ namespace Tests
                 PlaySteps.Miss, after,                                                           // second miss: over at once
                 restart, "set EnemyManager.curStage 2", PlaySteps.Kick(), "set GameManager.score 500", PlaySteps.Miss, after, PlaySteps.Show(Block, Price),
                 "call TouchManager.GiveUpContinue", PlaySteps.Show(Popup, End, Scale)));
-            Assert.Equal(new[] { "False", "True", "False", "False", "True", "False" }, s.All(Popup));
-            Assert.Equal(new[] { "True", "False", "True", "False", "True" }, s.All(End));
-            Assert.Equal(new[] { "False", "True" }, s.All(Block));
-            Assert.Equal(new[] { "x 100コインで", "x 200コインで" }, s.All(Price));
-            Assert.Equal(new[] { "0", "1", "0" }, s.All(Scale));
+            Assert.Equal(new[] { "False", "True", "False", "False", "True", "False" }, s.Shows(Popup));
+            Assert.Equal(new[] { "True", "False", "True", "False", "True" }, s.Shows(End));
+            Assert.Equal(new[] { "False", "True" }, s.Shows(Block));
+            Assert.Equal(new[] { "x 100コインで", "x 200コインで" }, s.Shows(Price));
+            Assert.Equal(new[] { "0", "1", "0" }, s.Shows(Scale));
             Assert.Equal("50", s.Show("UIManager.coinText.text"));
             Assert.Equal("50", s.Saved("RW_SaveData", "coin"));
             Assert.Equal("3", s.Saved("RW_SaveData", "dead"));
@@ -317,9 +305,9 @@ namespace Tests
                 PlaySteps.Show("GameManager.medalAnimator.lastTrigger", "UIManager.retryButtonObj.activeSelf"),
                 "call GameManager.ReStart", "wait 1.2", PlaySteps.Show("Application.loadedLevelName", "GameManager.score", "Time.timeScale",
                     "UIManager.startButtons[0].interactable", "RankingManager.rankingButtonObj.activeSelf")));
-            Assert.Equal(new[] { "0", "0", "1" }, s.All("Time.timeScale"));
-            Assert.Equal(new[] { "StumbleBreak", "StumbleDie" }, s.All("Player.Animator.lastPlayed"));
-            Assert.Equal(new[] { "39", "0" }, s.All("GameManager.score"));  // 30 counted up to 130%
+            Assert.Equal(new[] { "0", "0", "1" }, s.Shows("Time.timeScale"));
+            Assert.Equal(new[] { "StumbleBreak", "StumbleDie" }, s.Shows("Player.Animator.lastPlayed"));
+            Assert.Equal(new[] { "39", "0" }, s.Shows("GameManager.score"));  // 30 counted up to 130%
             Assert.Equal("39", s.Show("GameManager.scoreText.text"));
             Assert.Equal("39", s.Show("GameManager.bestScoreText.text"));
             Assert.Equal("39", s.Saved("RW_SaveData", "high_score"));
@@ -357,12 +345,12 @@ namespace Tests
             Assert.Equal(2, s.Count("start adcolony"));
             Assert.Equal(1, s.Count("AdColony video shown"));
             Assert.False(s.Logged("[ApplovinManager] DISPLAYEDINTER"), s.Tail);
-            Assert.Equal(new[] { "True", "False" }, s.All("PopupManager.continuePopupObj.activeSelf"));
-            Assert.Equal(new[] { "True", "False" }, s.All("PopupManager.noAdsPopupObj.activeSelf"));
-            Assert.Equal(new[] { "False", "True" }, s.All("TouchManager.BallTouchObj.activeSelf"));
-            Assert.Equal(new[] { "False", "False" }, s.All("UIManager.loadingObj.activeSelf"));
-            Assert.Equal(new[] { "False", "False" }, s.All("PopupManager.isBlockBackKey"));
-            Assert.Equal(new[] { "False", "False" }, s.All("AudioListener.pause"));
+            Assert.Equal(new[] { "True", "False" }, s.Shows("PopupManager.continuePopupObj.activeSelf"));
+            Assert.Equal(new[] { "True", "False" }, s.Shows("PopupManager.noAdsPopupObj.activeSelf"));
+            Assert.Equal(new[] { "False", "True" }, s.Shows("TouchManager.BallTouchObj.activeSelf"));
+            Assert.Equal(new[] { "False", "False" }, s.Shows("UIManager.loadingObj.activeSelf"));
+            Assert.Equal(new[] { "False", "False" }, s.Shows("PopupManager.isBlockBackKey"));
+            Assert.Equal(new[] { "False", "False" }, s.Shows("AudioListener.pause"));
             s.NoException();
         }
     }
@@ -388,7 +376,7 @@ namespace Tests
                 PlaySteps.Show("Time.timeScale", "PopupManager.exitPopupTextManager.titleText.text", "PopupManager.exitPopupTextManager.button1Text.text"),
                 "call PopupManager.ExitGame", "frames 1"));
             foreach (var p in Popups)
-                Assert.Equal(new[] { "True", "False" }, s.All($"PopupManager.{p[1]}.activeSelf"));
+                Assert.Equal(new[] { "True", "False" }, s.Shows($"PopupManager.{p[1]}.activeSelf"));
             Assert.Equal("1", s.Show("Time.timeScale"));
             Assert.NotEmpty(s.Show("PopupManager.exitPopupTextManager.titleText.text"));
             Assert.NotEmpty(s.Show("PopupManager.exitPopupTextManager.button1Text.text"));
@@ -417,17 +405,17 @@ namespace Tests
                 "call UIManager.ShowShopPopup", "call UIManager.OpenOptionPopup", "call UIManager.ShowTutorialPopup",
                 back, PlaySteps.Show(tutorial, option), back, PlaySteps.Show(option, shop)));
             Assert.Equal("False", s.Show("UIManager.inGameCenterObj.activeSelf"));
-            Assert.Equal(new[] { "False", "True", "False", "True", "False" }, s.All(exit));
-            Assert.Equal(new[] { "0", "1", "0", "0.5", "0", "0.5" }, s.All(scale));
-            Assert.Equal(new[] { "True", "False" }, s.All(pause));
-            Assert.Equal(new[] { "False", "True" }, s.All("PopupManager.pauseButonObj.activeSelf"));
-            Assert.Equal(new[] { "False", "True" }, s.All("PopupManager.ballTouchObj.activeSelf"));
-            Assert.Equal(new[] { "1", "0" }, s.All("LocalNotification.scheduled.Count"));
+            Assert.Equal(new[] { "False", "True", "False", "True", "False" }, s.Shows(exit));
+            Assert.Equal(new[] { "0", "1", "0", "0.5", "0", "0.5" }, s.Shows(scale));
+            Assert.Equal(new[] { "True", "False" }, s.Shows(pause));
+            Assert.Equal(new[] { "False", "True" }, s.Shows("PopupManager.pauseButonObj.activeSelf"));
+            Assert.Equal(new[] { "False", "True" }, s.Shows("PopupManager.ballTouchObj.activeSelf"));
+            Assert.Equal(new[] { "1", "0" }, s.Shows("LocalNotification.scheduled.Count"));
             Assert.True(s.Logged("Notification 1 scheduled in 259200 s"), s.Tail);
-            Assert.Equal(new[] { "False", "False" }, s.All(tutorial));
-            Assert.Equal(new[] { "True", "False" }, s.All(option));
+            Assert.Equal(new[] { "False", "False" }, s.Shows(tutorial));
+            Assert.Equal(new[] { "True", "False" }, s.Shows(option));
             // one level: the shop under two popups stays open after both close
-            Assert.Equal(new[] { "True", "False", "True" }, s.All(shop));
+            Assert.Equal(new[] { "True", "False", "True" }, s.Shows(shop));
             s.NoException();
         }
     }
@@ -448,16 +436,16 @@ namespace Tests
                 PlaySteps.Miss, "wait 1.1", PlaySteps.Show($"{revival}.activeSelf", "Time.timeScale"), "wait 2",
                 PlaySteps.Show($"{revival}.ParticleSystem.time", "Time.timeScale"), "wait 3.5", $"show {revival}.activeSelf",
                 "call TouchManager.BallTouch", PlaySteps.Miss, "wait 1", PlaySteps.Show(pollen, "Time.timeScale"), "wait 4.5", "show " + pollen));
-            Assert.Equal(new[] { "False", "True" }, s.All($"{ground}.isPlaying"));
+            Assert.Equal(new[] { "False", "True" }, s.Shows($"{ground}.isPlaying"));
             Assert.Equal(2f, PlaySteps.Num(s.Show($"{ground}.transform.position")));
             Assert.Equal("False", s.Show("TouchManager.isShoot"));
             Assert.Equal("True", s.Show("BackgroundChecker.bgAnimations[2].isPlaying"));
             Assert.Equal("True", s.Show("BackgroundChecker.bgAnimations[3].isPlaying"));
             Assert.Equal("False", s.Show("BackgroundChecker.bgAnimations[4].isPlaying"));
-            Assert.Equal(new[] { "True", "False" }, s.All($"{revival}.activeSelf"));
-            Assert.Equal(new[] { "0", "0", "0" }, s.All("Time.timeScale"));
+            Assert.Equal(new[] { "True", "False" }, s.Shows($"{revival}.activeSelf"));
+            Assert.Equal(new[] { "0", "0", "0" }, s.Shows("Time.timeScale"));
             Assert.InRange(PlaySteps.Num(s.Show($"{revival}.ParticleSystem.time")), 1.9f, 2.3f);
-            float[] p = s.All(pollen).Select(t => PlaySteps.Num(t)).ToArray();
+            float[] p = s.Shows(pollen).Select(t => PlaySteps.Num(t)).ToArray();
             Assert.InRange(p[0], 0.8f, 1.2f);
             Assert.Equal(0f, p[1]);
             s.NoException();

@@ -11,7 +11,6 @@ namespace Tests
     // Shared steps for the service tests: every launch skips the permission intro (API 22).
     static class ServiceKit
     {
-        public const string Api22 = "set SystemInfo.operatingSystem Android OS 5.1 / API-22 (x)";
         public const string Board = "YOUR_LEADERBOARD_ID_SCORE";
         public static readonly string[] Title = { "wait 8" };
         // A run; Over: the next ball falls behind the player (under 400 points: no continue).
@@ -20,7 +19,7 @@ namespace Tests
         public static readonly string[] Kick = { "trigger Judge Ball", "trigger Perfect Ball", "call TouchManager.BallTouch", "frames 30" };
         public static readonly string[] Retry = { "call GameManager.ReStart", "wait 2" };
 
-        public static Session Go(this Session s, params object[] steps) => s.Launch(Flat(steps).Prepend(Api22).ToArray());
+        public static Session Go(this Session s, params object[] steps) => s.Launch(Flat(steps).Prepend(Session.Api22).ToArray());
 
         public static string[] Flat(params object[] steps) =>
             steps.SelectMany(x => x is string t ? new[] { t } : Flat((object[])x)).ToArray();
@@ -46,10 +45,6 @@ namespace Tests
         public static void Rivals(Session s, params (string id, string name, int score)[] rows) =>
             File.WriteAllLines(Path.Combine(s.Device, "leaderboard.tsv"), rows.Select(r => r.id + "\t" + r.name + "\t" + Board + "\t" + r.score));
 
-        public static string[] Shows(Session s, string path) =>
-            s.Lines.Where(l => l.StartsWith(path + " = ")).Select(l => l.Substring(path.Length + 3)).ToArray();
-
-        public static int Count(Session s, string text) => s.Lines.Count(l => l.Contains(text));
     }
 
     public class ServiceRatingTests
@@ -71,7 +66,7 @@ namespace Tests
         {
             using var s = Device("tutorial", "True");
             s.Go(GameOvers(7), "show PopupManager.ratingPopupTextManager.titleText.text", "call UIManager.OpenMarketURL");
-            var shown = Shows(s, "PopupManager.ratingPopupTextManager.gameObject.activeSelf");
+            var shown = s.Shows("PopupManager.ratingPopupTextManager.gameObject.activeSelf");
             Assert.Equal(new[] { "False", "False", "False", "False", "False", "False", "True" }, shown);
             Assert.Equal("7", s.Saved("RW_SaveData", "dead"));
             Assert.NotEqual("", s.Show("PopupManager.ratingPopupTextManager.titleText.text"));
@@ -87,8 +82,8 @@ namespace Tests
             s.Go(Title, "call UIManager.NoMoreRating");
             Assert.Equal("False", s.Saved("RW_SaveData", "rating_show"));
             s.Go(GameOvers(7));
-            Assert.All(Shows(s, "PopupManager.ratingPopupTextManager.gameObject.activeSelf"), v => Assert.Equal("False", v));
-            Assert.Equal(7, Shows(s, "PopupManager.ratingPopupTextManager.gameObject.activeSelf").Length);
+            Assert.All(s.Shows("PopupManager.ratingPopupTextManager.gameObject.activeSelf"), v => Assert.Equal("False", v));
+            Assert.Equal(7, s.Shows("PopupManager.ratingPopupTextManager.gameObject.activeSelf").Length);
             s.NoException();
         }
     }
@@ -198,7 +193,7 @@ namespace Tests
                 "show PopupManager.advanceReservationObj.activeSelf", "show UIManager.coinText.text",
                 "call ShopManager.ClickBallTap", taps, "show UIManager.coinText.text",
                 "call PopupManager.ClosePopup", "call ShopManager.ClickBallTap", taps, "show UIManager.coinText.text");
-            var coins = Shows(s, "UIManager.coinText.text");
+            var coins = s.Shows("UIManager.coinText.text");
             Assert.Equal("False", s.Show("PopupManager.advanceReservationObj.activeSelf"));
             Assert.Equal(new[] { "0", "500", "500" }, coins);
             Assert.Equal("True", s.Saved("RW_SaveData", "easteregg_unlock"));
@@ -217,11 +212,11 @@ namespace Tests
             s.Go(Title, "call UIManager.BuyNoAds", "show UIManager.loadingObj.activeSelf", "show PopupManager.isBlockBackKey",
                 "call UIManager.ShowShopPopup", "call ShopManager.ClickSpecialItem 0", "show UIManager.loadingObj.activeSelf",
                 "show UIManager.noAdsButtonObj.activeSelf", "show UIManager.proVersionObj.activeSelf", "show ShopManager.costumeType");
-            Assert.Equal(2, Count(s, "[Log] [IAPManager] onMarketPurchaseStarted"));
+            Assert.Equal(2, s.Count("[Log] [IAPManager] onMarketPurchaseStarted"));
             Assert.True(s.Logged("Store: purchase of " + ProductAssets.NO_ADS_PRODUCT_ID + " not paid"), s.Tail);
             Assert.True(s.Logged("Store: purchase of " + ProductAssets.COACH_PRODUCT_ID + " not paid"), s.Tail);
             Assert.DoesNotContain("[Log] [IAPManager] onMarketPurchase", s.Lines);
-            Assert.Equal(new[] { "False", "False" }, Shows(s, "UIManager.loadingObj.activeSelf"));
+            Assert.Equal(new[] { "False", "False" }, s.Shows("UIManager.loadingObj.activeSelf"));
             Assert.Equal("False", s.Show("PopupManager.isBlockBackKey"));
             Assert.Equal("True", s.Show("UIManager.noAdsButtonObj.activeSelf"));
             Assert.Equal("False", s.Show("UIManager.proVersionObj.activeSelf"));
@@ -242,7 +237,7 @@ namespace Tests
         public void Job22_PaidNoAdsAndCostumesAreGrantedRestoredAndRefunded()
         {
             using var s = Device();
-            var steps = new List<object> { Api22 };
+            var steps = new List<object> { Session.Api22 };
             steps.AddRange(Flat(Title));
             steps.Add(Store("MarkPaid", ProductAssets.NO_ADS_PRODUCT_ID));
             steps.AddRange(new[] { "call UIManager.BuyNoAds", "show UIManager.noAdsButtonObj.activeSelf", "show UIManager.proVersionObj.activeSelf",
@@ -256,7 +251,7 @@ namespace Tests
             Assert.True(s.Logged("Store: purchase of " + ProductAssets.NO_ADS_PRODUCT_ID + " paid"), s.Tail);
             Assert.Equal("False", s.Show("UIManager.noAdsButtonObj.activeSelf"));
             Assert.Equal("True", s.Show("UIManager.proVersionObj.activeSelf"));
-            Assert.Equal(new[] { "False", "False" }, Shows(s, "UIManager.loadingObj.activeSelf"));
+            Assert.Equal(new[] { "False", "False" }, s.Shows("UIManager.loadingObj.activeSelf"));
             Assert.Equal("0", s.Show("ShopManager.curCostume"));
             Assert.Equal("SPECIAL", s.Show("ShopManager.costumeType"));
             Assert.Equal("True", s.Saved("RW_SaveData", "no_ads"));
@@ -266,7 +261,7 @@ namespace Tests
             s.NoException();
 
             // the market refunds the worn costume: it is taken back and the shop falls back to the first uniform
-            steps = new List<object> { Api22, "wait 8", "show UIManager.noAdsButtonObj.activeSelf",
+            steps = new List<object> { Session.Api22, "wait 8", "show UIManager.noAdsButtonObj.activeSelf",
                 Store("Refund", ProductAssets.COACH_PRODUCT_ID), "call UIManager.ShowShopPopup", "show ShopManager.costumeType" };
             InProcess.Launch(s, steps.ToArray());
             Assert.Equal("False", s.Show("UIManager.noAdsButtonObj.activeSelf"));
@@ -289,7 +284,7 @@ namespace Tests
             using var s = Device("tutorial", "True", "coin", "250");
             DateTime before = DateTime.Now;
             s.Go(AdAtGameOver, "show UIManager.coinText.text", "show UIManager.getAdCoinObj.activeSelf");
-            Assert.Equal(new[] { "True", "False" }, Shows(s, "UIManager.salesmanObj.activeSelf"));
+            Assert.Equal(new[] { "True", "False" }, s.Shows("UIManager.salesmanObj.activeSelf"));
             Assert.Equal("True", s.Show("UIManager.rechargeTimeObj.activeSelf"));
             Assert.Equal("03:00", s.Show("UIManager.rechargeTimeText.text"));
             Assert.Equal("350", s.Show("UIManager.coinText.text"));
@@ -308,13 +303,13 @@ namespace Tests
                 "resume", "wait 1.1", "show UIManager.rechargeTimeText.text", "wait 2", "show UIManager.rechargeTimeText.text",
                 "show SalesmanManager.AppearSalesman", "wait 200", "show SalesmanManager.AppearSalesman", "show UIManager.rechargeTimeObj.activeSelf",
                 Retry, Run, Over, "show UIManager.salesmanObj.activeSelf", "show UIManager.rechargeTimeObj.activeSelf");
-            var t = Shows(s, "UIManager.rechargeTimeText.text");
+            var t = s.Shows("UIManager.rechargeTimeText.text");
             Assert.Equal("03:00", t[0]);
             Assert.Equal("02:58", t[1]);
             Assert.Equal(t[1], t[2]);
             Assert.NotEqual(t[3], t[4]);
             Assert.StartsWith("0", t[4]);
-            Assert.Equal(new[] { "False", "True" }, Shows(s, "SalesmanManager.AppearSalesman"));
+            Assert.Equal(new[] { "False", "True" }, s.Shows("SalesmanManager.AppearSalesman"));
             Assert.Equal("True", s.Show("UIManager.salesmanObj.activeSelf"));
             Assert.Equal("False", s.Show("UIManager.rechargeTimeObj.activeSelf"));
             s.NoException();
@@ -332,7 +327,7 @@ namespace Tests
                 Run, Kick, Over, "call UIManager.ShowAchievementUI", "call UIManager.ShowLeaderboardUI", Retry);
             Assert.True(s.Logged("[Log] Google Play Games Log in success"), s.Tail);
             Assert.Equal("True", s.Show("PlayGameCenter.isLogIn"));
-            Assert.Equal(new[] { "True", "False" }, Shows(s, "UIManager.inGameCenterObj.activeSelf"));
+            Assert.Equal(new[] { "True", "False" }, s.Shows("UIManager.inGameCenterObj.activeSelf"));
             Assert.True(s.Logged("[Log] Achievements view: YOUR_ACHIEVEMENT_ID_01, YOUR_ACHIEVEMENT_ID_07"), s.Tail);
             Assert.True(s.Logged("[Log] Leaderboard view: all leaderboards"), s.Tail);
             var board = File.ReadAllLines(Path.Combine(s.Device, "leaderboard.tsv"));
@@ -349,8 +344,8 @@ namespace Tests
             s.Go(Title, calls.Select(c => "call PlayGameCenter.CheckAchieve " + c).ToArray());
             var unlocked = File.ReadAllLines(Path.Combine(s.Device, "achievements.tsv"));
             Assert.Equal(new[] { "02", "08", "13", "06", "16" }.Select(n => "local\tYOUR_ACHIEVEMENT_ID_" + n), unlocked);
-            Assert.Equal(1, Count(s, "success ahievementId - YOUR_ACHIEVEMENT_ID_06"));
-            Assert.Equal(1, Count(s, "success ahievementId - YOUR_ACHIEVEMENT_ID_16"));
+            Assert.Equal(1, s.Count("success ahievementId - YOUR_ACHIEVEMENT_ID_06"));
+            Assert.Equal(1, s.Count("success ahievementId - YOUR_ACHIEVEMENT_ID_16"));
             Assert.Equal("11", s.Saved("RW_SaveData", "dead"));
             Assert.Equal("11", s.Saved("RW_SaveData", "dribble"));
             Assert.Equal("100", s.Saved("RW_SaveData", "shoot"));
@@ -382,8 +377,8 @@ namespace Tests
             Assert.Equal("False", s.Show("RankingManager.rankingButtonObj.activeSelf"));
             Assert.Equal("True", s.Show("RankingManager.rankingBoardObj.activeSelf"));
             Assert.Equal("12", s.Show("RankingManager.rankingBoardChallengeScoreText.text"));
-            Assert.Equal(new[] { "True", "False" }, Shows(s, "RankingManager.rankingBoardLightObj.activeSelf"));
-            Assert.Equal(new[] { "False", "True" }, Shows(s, "RankingManager.rankingBoardSuccessObj.activeSelf"));
+            Assert.Equal(new[] { "True", "False" }, s.Shows("RankingManager.rankingBoardLightObj.activeSelf"));
+            Assert.Equal(new[] { "False", "True" }, s.Shows("RankingManager.rankingBoardSuccessObj.activeSelf"));
             Assert.Equal("False", s.Show("StaticContainer.isChallengeMode"));
             Assert.StartsWith("サーバーからスコアを読み込んでいます", s.Show("RankingManager.errorText.text"));
             Assert.Equal("False", s.Show("RankingManager.userInfoGroupObj.activeSelf"));
@@ -446,10 +441,10 @@ namespace Tests
                 "call Everyplay.IsPaused", "call Everyplay.IsRecording", "trigger Stumble Ball", "wait 1.5", "call UIManager.OpenEveryPlay",
                 "call Everyplay.IsRecording", "call UIManager.ToggleEveryPlayOnOff", Retry, Run, "call Everyplay.IsRecording");
             Assert.Equal("True", s.Show("PopupManager.continuePopupObj.activeSelf"));
-            Assert.Equal(new[] { "True", "False" }, Shows(s, "Everyplay.IsPaused"));
-            Assert.Equal(new[] { "False", "True", "False", "False" }, Shows(s, "Everyplay.IsRecording"));
-            Assert.Equal(2, Count(s, "[Log] Everyplay recording started"));
-            Assert.Equal(2, Count(s, "[Log] Everyplay recording stopped"));
+            Assert.Equal(new[] { "True", "False" }, s.Shows("Everyplay.IsPaused"));
+            Assert.Equal(new[] { "False", "True", "False", "False" }, s.Shows("Everyplay.IsRecording"));
+            Assert.Equal(2, s.Count("[Log] Everyplay recording started"));
+            Assert.Equal(2, s.Count("[Log] Everyplay recording stopped"));
             Assert.True(s.Logged("[Log] Everyplay sharing view with the last recording"), s.Tail);
             s.NoException();
         }

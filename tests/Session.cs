@@ -15,6 +15,8 @@ namespace Tests
     {
         // Marshmallow (intro skipped below API 23 or once done) -> Logo -> Game title.
         public const string ToTitle = "wait 6";
+        // Set as the first line: a device below API 23, so no permission intro.
+        public const string Api22 = "set SystemInfo.operatingSystem Android OS 5.1 / API-22 (x)";
 
         public readonly string Device = Path.Combine(Path.GetTempPath(), "kick-" + Guid.NewGuid().ToString("N"));
         public string Output = "";
@@ -47,6 +49,18 @@ namespace Tests
             var line = Lines.LastOrDefault(l => l.StartsWith(prefix));
             Assert.True(line != null, "no show line for " + path + "\n" + Tail);
             return line.Substring(prefix.Length);
+        }
+
+        /// <summary>Every value shown for that path, in order.</summary>
+        public string[] Shows(string path) =>
+            Lines.Where(l => l.StartsWith(path + " = ")).Select(l => l.Substring(path.Length + 3)).ToArray();
+
+        public int Count(string text) => Lines.Count(l => l.Contains(text));
+
+        public void Write(string file, string text)
+        {
+            Directory.CreateDirectory(Device);
+            File.WriteAllText(Path.Combine(Device, file), text);
         }
 
         public IEnumerable<string> Lines => Output.Split('\n').Select(l => l.TrimEnd('\r'));

@@ -8,7 +8,6 @@ namespace Tests
 {
     static class StartKit
     {
-        public const string Api22 = "set SystemInfo.operatingSystem Android OS 5.1 / API-22 (x)";
         public static readonly string[] Sheets = Bundle("DataSheetList").Split('\n');
 
         public static string Bundle(string sheet) =>
@@ -23,25 +22,15 @@ namespace Tests
             return lines[0] + "\n" + string.Join("\t", values);
         }
 
-        public static void Seed(Session s, string sheet, params string[] keyValues) => Write(s, sheet + ".macaron", Layout(sheet, keyValues));
-
-        public static void Write(Session s, string file, string text)
-        {
-            Directory.CreateDirectory(s.Device);
-            File.WriteAllText(Path.Combine(s.Device, file), text);
-        }
+        public static void Seed(Session s, string sheet, params string[] keyValues) => s.Write(sheet + ".macaron", Layout(sheet, keyValues));
 
         public static string Stored(Session s, string sheet) => File.ReadAllText(Path.Combine(s.Device, sheet + ".macaron"));
 
         // Old .pdd table: a header with saveValue, one row per value.
         public static string Pdd(params string[] values) => "key\tsaveValue" + string.Concat(values.Select((v, i) => "\nk" + i + "\t" + v));
 
-        // Every value a `show PATH` printed, in order.
-        public static List<string> Shows(Session s, string path) =>
-            s.Lines.Where(l => l.StartsWith(path + " = ")).Select(l => l.Substring(path.Length + 3)).ToList();
-
         public static Session Title(Session s, params string[] then) =>
-            s.Launch(new[] { Api22, Session.ToTitle }.Concat(then).ToArray());
+            s.Launch(new[] { Session.Api22, Session.ToTitle }.Concat(then).ToArray());
     }
 
     public class StartStoreTests
@@ -65,8 +54,8 @@ namespace Tests
         public void Job02_AnUpdateReplacesChangedRSheetsAndMergesRWSheets()
         {
             using var s = new Session();
-            StartKit.Write(s, "RW_SaveData.macaron", "high_score\tsound_onoff\tlegacy\tcoin\ttutorial\n120\tOff\tx\t750\tTrue");
-            StartKit.Write(s, "R_TextData.macaron", "jap\nold text");
+            s.Write("RW_SaveData.macaron", "high_score\tsound_onoff\tlegacy\tcoin\ttutorial\n120\tOff\tx\t750\tTrue");
+            s.Write("R_TextData.macaron", "jap\nold text");
             StartKit.Title(s, "show GameManager.bestScoreText.text", "show UIManager.coinText.text", "show UIManager.soundText.text");
             s.NoException();
             Assert.True(s.Logged("[Warning]  TSV File Change (R_) : R_TextData"), s.Tail);
@@ -85,7 +74,7 @@ namespace Tests
         {
             using var s = new Session();
             string costumes = StartKit.Layout("RW_CostumeData", "normal", "On", "germany", "True");
-            StartKit.Write(s, "RW_CostumeData.macaron", costumes);
+            s.Write("RW_CostumeData.macaron", costumes);
             StartKit.Title(s, "show ShopManager.curCostume");
             s.NoException();
             // Same key and line counts: no merge, even though the values differ from the sheet.
@@ -101,9 +90,9 @@ namespace Tests
         public void Job03_OldSavesMoveIntoTheStoreOnceAndAreDeleted()
         {
             using var s = new Session();
-            StartKit.Write(s, "PDSaveData.pdd", StartKit.Pdd("420", "Off", "9", "True", "False", "33", "12", "True", "False", "False", "False", "True", "15", "False"));
-            StartKit.Write(s, "PDCostumeData.pdd", StartKit.Pdd("850", "600", "On", "True", "Off", "Off", "Off", "Off", "Off", "Off", "Off", "Off", "Off"));
-            StartKit.Write(s, "PDStageData.pdd", "x");
+            s.Write("PDSaveData.pdd", StartKit.Pdd("420", "Off", "9", "True", "False", "33", "12", "True", "False", "False", "False", "True", "15", "False"));
+            s.Write("PDCostumeData.pdd", StartKit.Pdd("850", "600", "On", "True", "Off", "Off", "Off", "Off", "Off", "Off", "Off", "Off", "Off"));
+            s.Write("PDStageData.pdd", "x");
             StartKit.Title(s, "show UIManager.coinText.text", "show ShopManager.curCostume");
             s.NoException();
             Assert.True(s.Logged("[Log] OLD_GLMANAGER"), s.Tail);
@@ -124,7 +113,7 @@ namespace Tests
         public void Rule_MigrationWithoutACostumeFileIsNoError()
         {
             using var s = new Session();
-            StartKit.Write(s, "PDSaveData.pdd", StartKit.Pdd("70", "On", "1", "False", "False", "2", "3", "False", "False", "False", "False", "True", "4", "True"));
+            s.Write("PDSaveData.pdd", StartKit.Pdd("70", "On", "1", "False", "False", "2", "3", "False", "False", "False", "False", "True", "4", "True"));
             StartKit.Title(s, "show UIManager.coinText.text", "show GameManager.bestScoreText.text");
             s.NoException();
             Assert.True(s.Logged("[Log] OLD_GLMANAGER"), s.Tail);
@@ -150,8 +139,8 @@ namespace Tests
             s.NoException();
             Assert.Equal("False", s.Show("MarshmallowManager.whiteImage.gameObject.activeSelf"));
             Assert.Equal("(-4.81, -3.10, 0.00)", s.Show("Player.transform.position"));
-            Assert.Equal(new[] { "False", "True" }, StartKit.Shows(s, "MarshmallowManager.boardPopupObj.activeSelf"));
-            Assert.Equal(new[] { "Marshmallow", "Logo" }, StartKit.Shows(s, Level));
+            Assert.Equal(new[] { "False", "True" }, s.Shows("MarshmallowManager.boardPopupObj.activeSelf"));
+            Assert.Equal(new[] { "Marshmallow", "Logo" }, s.Shows(Level));
 
             s.Launch("frames 2", "show " + Level);
             Assert.Equal("Logo", s.Show(Level));
@@ -167,7 +156,7 @@ namespace Tests
             s.NoException();
             Assert.True(s.Logged("Permission dialog WRITE_EXTERNAL_STORAGE: denied"), s.Tail);
             Assert.Equal("True", s.Show("MarshmallowManager.warningPopupObj.activeSelf"));
-            Assert.Equal(new[] { "Marshmallow", "Logo" }, StartKit.Shows(s, Level));
+            Assert.Equal(new[] { "Marshmallow", "Logo" }, s.Shows(Level));
 
             using var p = new Session();
             p.Launch("set MacaronPermission.granted false", "wait 4.5", "call MarshmallowManager.RequestPermissionButton",
@@ -181,7 +170,7 @@ namespace Tests
         public void Rule_PermissionIntroIsSkippedBelowApi23WithoutMarkingItDone()
         {
             using var s = new Session();
-            s.Launch(StartKit.Api22, "frames 2", "show " + Level);
+            s.Launch(Session.Api22, "frames 2", "show " + Level);
             s.NoException();
             Assert.Equal("Logo", s.Show(Level));
             s.Launch("frames 2", "show " + Level, "wait 4.5", "show MarshmallowManager.boardPopupObj.activeSelf");
@@ -194,24 +183,24 @@ namespace Tests
         {
             const string popup = "LogoSceneChange.exitPopupTextManager";
             using var s = new Session();
-            s.Launch(StartKit.Api22, "frames 3", "show LogoSceneChange.audioSource.isPlaying", "key Escape", "frames 1",
+            s.Launch(Session.Api22, "frames 3", "show LogoSceneChange.audioSource.isPlaying", "key Escape", "frames 1",
                 "show " + popup + ".gameObject.activeSelf", "show " + popup + ".titleText.text", "show " + popup + ".contentText.text",
                 "show " + popup + ".button2Text.text", "key K", "frames 1", "show " + popup + ".gameObject.activeSelf",
                 "wait 1.5", "show LogoSceneChange.logoSprite.color", "wait 1.5", "show LogoSceneChange.loadingObj.activeSelf",
                 "show " + Level, "wait 1", "show " + Level);
             s.NoException();
             Assert.Equal("True", s.Show("LogoSceneChange.audioSource.isPlaying"));
-            Assert.Equal(new[] { "True", "False" }, StartKit.Shows(s, popup + ".gameObject.activeSelf"));
+            Assert.Equal(new[] { "True", "False" }, s.Shows(popup + ".gameObject.activeSelf"));
             Assert.Equal("ゲーム終了", s.Show(popup + ".titleText.text"));
             Assert.Contains(popup + ".contentText.text = ゲームを\n終了しますか？", s.Output.Replace("\r", ""));
             Assert.Equal("いいえ", s.Show(popup + ".button2Text.text"));
             Assert.Equal("RGBA(1.000, 1.000, 1.000, 1.000)", s.Show("LogoSceneChange.logoSprite.color"));
             Assert.Equal("False", s.Show("LogoSceneChange.loadingObj.activeSelf"));
-            Assert.Equal(new[] { "Logo", "Game" }, StartKit.Shows(s, Level));
+            Assert.Equal(new[] { "Logo", "Game" }, s.Shows(Level));
 
-            s.Launch(StartKit.Api22, "frames 3", "call LogoSceneChange.ExitGame", "show " + Level);
+            s.Launch(Session.Api22, "frames 3", "call LogoSceneChange.ExitGame", "show " + Level);
             Assert.True(s.Logged("[Log] Application.Quit"), s.Tail);
-            Assert.Empty(StartKit.Shows(s, Level));
+            Assert.Empty(s.Shows(Level));
         }
     }
 
@@ -224,7 +213,7 @@ namespace Tests
         {
             using var s = new Session();
             StartKit.Seed(s, "RW_SaveData", "high_score", "50", "coin", "300", "tutorial", "True");
-            s.Launch(StartKit.Api22, "wait 4.5", "show GameManager.bestScoreText.text", "show " + Coins, "show TouchManager.isTutorial",
+            s.Launch(Session.Api22, "wait 4.5", "show GameManager.bestScoreText.text", "show " + Coins, "show TouchManager.isTutorial",
                 "show UIManager.soundText.text", "show UIManager.isEveryPlayOnOff", "show UIManager.startButtons[0].interactable",
                 "wait 3", "show UIManager.startButtons[1].interactable", "show RankingManager.rankingButtonObj.activeSelf",
                 "call TouchManager.StartGame", "call GameManager.ReStart", "frames 2", "show UIManager.startButtons[0].interactable",
@@ -238,9 +227,9 @@ namespace Tests
             Assert.Equal("True", s.Show("UIManager.isEveryPlayOnOff"));
             Assert.True(s.Logged("[Log] play bgm - bace"), s.Tail);
             // First start: buttons after the START direction; retry: after the player ran in.
-            Assert.Equal(new[] { "False", "False" }, StartKit.Shows(s, "UIManager.startButtons[0].interactable"));
-            Assert.Equal(new[] { "True", "True" }, StartKit.Shows(s, "UIManager.startButtons[1].interactable"));
-            Assert.Equal(new[] { "False", "True" }, StartKit.Shows(s, "RankingManager.rankingButtonObj.activeSelf"));
+            Assert.Equal(new[] { "False", "False" }, s.Shows("UIManager.startButtons[0].interactable"));
+            Assert.Equal(new[] { "True", "True" }, s.Shows("UIManager.startButtons[1].interactable"));
+            Assert.Equal(new[] { "False", "True" }, s.Shows("RankingManager.rankingButtonObj.activeSelf"));
             Assert.Equal("(-6.00, -3.10, -1.00)", s.Show("Player.transform.position"));
             Assert.True(s.Logged("[Log] play bgm - ingame"), s.Tail);
         }
@@ -253,8 +242,8 @@ namespace Tests
             StartKit.Title(s, "call UIManager.ReadyGame", "show " + tutorial, "show " + boost, "show PopupManager.tutorialPopupTextManager.titleText.text",
                 "call PopupManager.ClosePopup", "call UIManager.ReadyGame", "show " + tutorial, "show " + boost);
             s.NoException();
-            Assert.Equal(new[] { "True", "False" }, StartKit.Shows(s, tutorial));
-            Assert.Equal(new[] { "False", "True" }, StartKit.Shows(s, boost));
+            Assert.Equal(new[] { "True", "False" }, s.Shows(tutorial));
+            Assert.Equal(new[] { "False", "True" }, s.Shows(boost));
             Assert.Equal("遊び方", s.Show("PopupManager.tutorialPopupTextManager.titleText.text"));
             Assert.Equal("True", s.Saved("RW_SaveData", "tutorial"));
 
@@ -275,10 +264,10 @@ namespace Tests
                 "show BoostItemManager.uncheckButtonObjs[2].activeSelf", "call BoostItemManager.RefundCoin", "show " + Coins,
                 "show BoostItemManager.itemInfos[2].IsUse", "show " + price, "show PopupManager.boostItemPopupObj.activeSelf");
             s.NoException();
-            Assert.Equal(new[] { "True", "False" }, StartKit.Shows(s, b2));
-            Assert.Equal(new[] { "True", "False" }, StartKit.Shows(s, b3));
-            Assert.Equal(new[] { "0", "300" }, StartKit.Shows(s, Coins));
-            Assert.Equal(new[] { "False", "True" }, StartKit.Shows(s, price));
+            Assert.Equal(new[] { "True", "False" }, s.Shows(b2));
+            Assert.Equal(new[] { "True", "False" }, s.Shows(b3));
+            Assert.Equal(new[] { "0", "300" }, s.Shows(Coins));
+            Assert.Equal(new[] { "False", "True" }, s.Shows(price));
             Assert.Equal("True", s.Show("BoostItemManager.uncheckButtonObjs[2].activeSelf"));
             Assert.Equal("False", s.Show("BoostItemManager.itemInfos[2].IsUse"));
             Assert.Equal("False", s.Show("PopupManager.boostItemPopupObj.activeSelf"));
@@ -297,7 +286,7 @@ namespace Tests
             StartKit.Title(s, steps.ToArray());
             s.NoException();
             // 200, 200, 300, 300; 500 > 499 is refused; boost 1 comes back (+200); then 500 is affordable.
-            Assert.Equal(new[] { "1299", "1099", "799", "499", "499", "699", "199", "1499" }, StartKit.Shows(s, Coins));
+            Assert.Equal(new[] { "1299", "1099", "799", "499", "499", "699", "199", "1499" }, s.Shows(Coins));
             Assert.Equal("False", s.Show("BoostItemManager.itemInfos[1].IsUse"));
             Assert.Equal("False", s.Show("BoostItemManager.itemInfos[4].IsUse"));
             Assert.Equal("False", s.Show("BoostItemManager.uncheckButtonObjs[4].activeSelf"));
@@ -346,7 +335,7 @@ namespace Tests
             Assert.Equal("0", s.Show("UIManager.audioSource[1].volume"));
             Assert.Equal("False", s.Show("UIManager.isEveryPlayOnOff"));
 
-            s.Launch(StartKit.Api22, "frames 3", "show LogoSceneChange.audioSource.isPlaying", Session.ToTitle, "show UIManager.soundText.text",
+            s.Launch(Session.Api22, "frames 3", "show LogoSceneChange.audioSource.isPlaying", Session.ToTitle, "show UIManager.soundText.text",
                 "show BGMManager.audioSource.volume", "show UIManager.isEveryPlayOnOff", "call UIManager.ReadyGame", "call UIManager.ReadyGame",
                 "call TouchManager.StartGame", "call UIManager.ToggleSoundOnOff", "show UIManager.audioSource[0].volume");
             s.NoException();
