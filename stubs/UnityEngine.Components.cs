@@ -1,8 +1,6 @@
 // Stands in for the Unity engine: animation, audio, particles, 2D physics state, sprites, textures, camera.
 using System;
 using System.Collections.Generic;
-using System.IO;
-using System.IO.Compression;
 
 namespace UnityEngine
 {
@@ -85,7 +83,6 @@ namespace UnityEngine
     {
         public Vector2 velocity { get; set; }
         public float gravityScale = 1f;
-        public bool isKinematic { get; set; }
     }
 
     public class PhysicsMaterial2D : Object
@@ -151,46 +148,5 @@ namespace UnityEngine
         }
 
         public void Apply(bool updateMipmaps = true) { }
-
-        public byte[] EncodeToPNG()
-        {
-            var raw = new MemoryStream();
-            for (int y = height - 1; y >= 0; y--)
-            {
-                raw.WriteByte(0);
-                for (int x = 0; x < width; x++)
-                {
-                    Color32 c = pixels[y * width + x];
-                    raw.Write(new[] { c.r, c.g, c.b, c.a }, 0, 4);
-                }
-            }
-            var z = new MemoryStream();
-            using (var zs = new ZLibStream(z, CompressionLevel.Fastest, true)) raw.WriteTo(zs);
-            var png = new MemoryStream();
-            png.Write(new byte[] { 137, 80, 78, 71, 13, 10, 26, 10 }, 0, 8);
-            Chunk(png, "IHDR", BE(width), BE(height), new byte[] { 8, 6, 0, 0, 0 });
-            Chunk(png, "IDAT", z.ToArray());
-            Chunk(png, "IEND");
-            return png.ToArray();
-        }
-
-        static byte[] BE(int v) { return new[] { (byte)(v >> 24), (byte)(v >> 16), (byte)(v >> 8), (byte)v }; }
-
-        static void Chunk(Stream s, string type, params byte[][] parts)
-        {
-            var body = new MemoryStream();
-            foreach (char ch in type) body.WriteByte((byte)ch);
-            foreach (byte[] p in parts) body.Write(p, 0, p.Length);
-            byte[] data = body.ToArray();
-            s.Write(BE(data.Length - 4), 0, 4);
-            s.Write(data, 0, data.Length);
-            uint crc = 0xFFFFFFFF;
-            foreach (byte b in data)
-            {
-                crc ^= b;
-                for (int k = 0; k < 8; k++) crc = (crc & 1) != 0 ? 0xEDB88320 ^ (crc >> 1) : crc >> 1;
-            }
-            s.Write(BE((int)~crc), 0, 4);
-        }
     }
 }

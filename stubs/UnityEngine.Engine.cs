@@ -56,7 +56,6 @@ namespace UnityEngine
             Time.unscaledDeltaTime = seconds;
             Time.deltaTime = seconds * Time.timeScale;
             Time.time += Time.deltaTime;
-            Time.unscaledTime += seconds;
             Time.realtimeSinceStartup += seconds;
             keys = nextKeys;
             nextKeys = new HashSet<KeyCode>();
@@ -200,7 +199,6 @@ namespace UnityEngine
         public static float deltaTime { get; internal set; }
         public static float unscaledDeltaTime { get; internal set; }
         public static float time { get; internal set; }
-        public static float unscaledTime { get; internal set; }
         public static float realtimeSinceStartup { get; internal set; }
         public static int frameCount { get; internal set; }
         public static float timeScale = 1f;

@@ -261,7 +261,7 @@ namespace UnityEngine
         }
     }
 
-    public class Transform : Component, IEnumerable
+    public class Transform : Component
     {
         internal readonly List<Transform> children = new List<Transform>();
         Transform parentTr;
@@ -283,16 +283,6 @@ namespace UnityEngine
             get { return parentTr == null ? localEulerAngles : parentTr.eulerAngles + localEulerAngles; }
             set { localEulerAngles = parentTr == null ? value : value - parentTr.eulerAngles; }
         }
-        public int childCount { get { return children.Count; } }
-        public Transform GetChild(int index) { return children[index]; }
-        public Transform Find(string name)
-        {
-            Transform t = this;
-            foreach (string part in name.Split('/'))
-                if ((t = t.children.FirstOrDefault(c => c.name == part)) == null) return null;
-            return t;
-        }
-        public IEnumerator GetEnumerator() { return children.ToList().GetEnumerator(); }
 
         public void SetParent(Transform p) { SetParent(p, true); }
         public void SetParent(Transform p, bool worldPositionStays)
