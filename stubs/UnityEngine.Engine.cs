@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using System.Text;
 
 namespace UnityEngine
 {
@@ -284,7 +283,6 @@ namespace UnityEngine
     public class TextAsset : Object
     {
         public byte[] bytes { get; internal set; }
-        public string text { get { return Encoding.UTF8.GetString(bytes); } }
     }
 
     public static class Resources
