@@ -23,9 +23,8 @@ public abstract class ISN_Singleton<T> : MonoBehaviour where T : MonoBehaviour
             // returns null.
             if (applicationIsQuitting)
             {
-                ISN_Logger.Log(
-                    "[" + typeof(T) + "] is already destroyed. Returning null. Please check HasInstance first before accessing instance in destructor.",
-                    LogType.Warning);
+                Debug.LogWarning(
+                    "[" + typeof(T) + "] is already destroyed. Returning null. Please check HasInstance first before accessing instance in destructor.");
                 return null;
             }
 

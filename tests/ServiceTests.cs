@@ -486,12 +486,20 @@ namespace Tests
         {
             using var s = Device("tutorial", "True");
             s.Go(Title, Run, Over, Retry, "show SDK.name", "show SDK[1].name", "show SDKGroup.instance.gameObject.name",
-                "show IAPManager.Instance.gameObject.name", "show PlayGameCenter.instance.isLogIn");
+                "show IAPManager.Instance.gameObject.name", "show PlayGameCenter.instance.isLogIn",
+                "show ISN_Logger.Instance.gameObject.name", "set ISN_Logger.transform.parent UIManager", Retry,
+                "show ISN_Logger.IsDestroyed", "show ISN_Logger.Instance", "show SDK.name");
             Assert.Equal("SDK", s.Show("SDK.name"));
             Assert.True(s.Logged("[Host] unknown: SDK[1]"), s.Tail);
             Assert.Equal("SDK", s.Show("SDKGroup.instance.gameObject.name"));
             Assert.Equal("SDK", s.Show("IAPManager.Instance.gameObject.name"));
             Assert.Equal("True", s.Show("PlayGameCenter.instance.isLogIn"));
+            // the logger goes with the scene; after that Instance warns and gives null, and the run goes on
+            Assert.Equal("ISN_Logger", s.Show("ISN_Logger.Instance.gameObject.name"));
+            Assert.Equal("True", s.Show("ISN_Logger.IsDestroyed"));
+            Assert.Equal("null", s.Show("ISN_Logger.Instance"));
+            Assert.True(s.Logged("[Warning] [ISN_Logger] is already destroyed. Returning null."), s.Tail);
+            Assert.Equal(2, s.Shows("SDK.name").Length);
             s.NoException();
 
             // made on first use, the same one after, gone once destroyed
