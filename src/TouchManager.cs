@@ -558,7 +558,7 @@ public class TouchManager : MonoBehaviour {
         BoostItemManager.instance.SetBoostEffect(E.BOOST_TYPE.SCORE_BONUS, true);
         float _score = GameManager.instance.score;
         float _highScore = DataIOUtil.GetSaveDataByInt(E.SAVEDATA_TYPE.HIGHSCORE);
-        float _bonusScore = _score * 1.3f;
+        float _bonusScore = Mathf.Round(_score * 1.3f);
         float _gap = _bonusScore - _score;
         // The cast applies before the division, so the gap is truncated first. The + 1 keeps the
         // step at least 1 when the gap is under 30.

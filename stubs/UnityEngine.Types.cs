@@ -82,6 +82,7 @@ namespace UnityEngine
         public static float Clamp01(float v) { return v < 0 ? 0 : v > 1 ? 1 : v; }
         public static int Min(int a, int b) { return Math.Min(a, b); }
         public static int Max(int a, int b) { return Math.Max(a, b); }
+        public static float Round(float f) { return (float)Math.Round(f); }
     }
 
     public static class Random

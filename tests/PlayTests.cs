@@ -298,19 +298,20 @@ namespace Tests
         {
             using var s = new Session();
             s.Launch(PlaySteps.Cmds(PlaySteps.Title, "call GameManager.GetCoin 300", "call BoostItemManager.SetUse 3", PlaySteps.Start,
-                PlaySteps.Kicks(3), "trigger Judge Ball", "trigger Stumble Ball", PlaySteps.Show("Time.timeScale", "Player.Animator.lastPlayed"), "wait 3.5",
+                PlaySteps.Kicks(9), "trigger Judge Ball", "trigger Stumble Ball", PlaySteps.Show("Time.timeScale", "Player.Animator.lastPlayed"), "wait 6",
                 PlaySteps.Show("Time.timeScale", "GameManager.score", "GameManager.scoreText.text", "GameManager.bestScoreText.text",
                     "Player.Animator.lastPlayed", "UIManager.salesmanObj.activeSelf", "BoostItemManager.boostUIObjs[3].activeSelf"),
                 "call AnimChecker.ShowMedalAndFaceBook", "call AnimChecker.ShowReStartButton",
                 PlaySteps.Show("GameManager.medalAnimator.lastTrigger", "UIManager.retryButtonObj.activeSelf"),
                 "call GameManager.ReStart", "wait 1.2", PlaySteps.Show("Application.loadedLevelName", "GameManager.score", "Time.timeScale",
-                    "UIManager.startButtons[0].interactable", "RankingManager.rankingButtonObj.activeSelf")));
+                    "UIManager.startButtons[0].interactable", "RankingManager.rankingButtonObj.activeSelf"),
+                "call UIManager.ReadyGame", PlaySteps.Start, "frames 1", PlaySteps.Kick(), PlaySteps.Show("GameManager.score", "GameManager.scoreText.text")));
             Assert.Equal(new[] { "0", "0", "1" }, s.Shows("Time.timeScale"));
             Assert.Equal(new[] { "StumbleBreak", "StumbleDie" }, s.Shows("Player.Animator.lastPlayed"));
-            Assert.Equal(new[] { "39", "0" }, s.Shows("GameManager.score"));  // 30 counted up to 130%
-            Assert.Equal("39", s.Show("GameManager.scoreText.text"));
-            Assert.Equal("39", s.Show("GameManager.bestScoreText.text"));
-            Assert.Equal("39", s.Saved("RW_SaveData", "high_score"));
+            Assert.Equal(new[] { "117", "0", "10" }, s.Shows("GameManager.score"));  // 90 counted up to 130%
+            Assert.Equal(new[] { "117", "10" }, s.Shows("GameManager.scoreText.text"));
+            Assert.Equal("117", s.Show("GameManager.bestScoreText.text"));
+            Assert.Equal("117", s.Saved("RW_SaveData", "high_score"));
             Assert.True(s.Logged("play bgm - gameover"), s.Tail);
             Assert.Equal("1", s.Saved("RW_SaveData", "dead"));
             Assert.Equal("True", s.Saved("RW_SaveData", "dead_back"));
