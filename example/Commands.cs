@@ -18,6 +18,19 @@ static class Commands
         .SelectMany(a => a.GetExportedTypes()).OrderBy(t => t.IsNested).GroupBy(t => t.Name).ToDictionary(g => g.Key, g => g.First());
 
     class Unknown : Exception { public Unknown(string what) : base(what) { } }
+    class Refused : Exception { public Refused(string what) : base(what) { } }
+
+    // Paid items come only from the store's answer: these members take that answer or hold the worn
+    // costume, so the host neither calls nor sets them.
+    static readonly HashSet<string> StoreOnly = new HashSet<string> { "IAPManager.NoAds", "IAPManager.GetCostume",
+        "IAPManager.RestoreCostume", "ShopManager.BuyCashSpecialItem", "ShopManager.RestoreSpecialItem",
+        "ShopManager.curCostume", "ShopManager.costumeType" };
+
+    static void CheckStore(MemberInfo m)
+    {
+        string name = m.DeclaringType.Name + "." + m.Name;
+        if (StoreOnly.Contains(name)) throw new Refused(name);
+    }
 
     public static void Run(string line)
     {
@@ -42,6 +55,7 @@ static class Commands
             }
         }
         catch (Unknown e) { Console.WriteLine("[Host] unknown: " + e.Message); }
+        catch (Refused e) { Console.WriteLine("[Host] refused: " + e.Message); }
         catch (Exception e) { Console.WriteLine("[Host] error: " + line + ": " + e.Message); }
     }
 
@@ -71,6 +85,7 @@ static class Commands
         var methods = (obj != null ? obj.GetType() : type).GetMethods(Public | BindingFlags.FlattenHierarchy)
             .Where(m => m.Name == target.Substring(dot + 1) && !m.IsGenericMethodDefinition).OrderBy(m => m.GetParameters().Length).ToList();
         if (methods.Count == 0) throw new Unknown(target);
+        CheckStore(methods[0]);
         foreach (MethodInfo m in methods)
         {
             object[] values = Arguments(m.GetParameters(), args);
@@ -217,6 +232,7 @@ static class Commands
                 var p = member as PropertyInfo;
                 if (f == null && (p == null || p.GetSetMethod() == null) || f != null && (f.IsInitOnly || f.IsLiteral))
                     throw new Unknown(step + " (read-only)");
+                CheckStore(member);
                 if (first) value = Convert(text, f != null ? f.FieldType : p.PropertyType);
                 bool isStatic = f != null ? f.IsStatic : p.GetSetMethod().IsStatic;
                 if (f != null) f.SetValue(isStatic ? null : holder, value); else p.SetValue(isStatic ? null : holder, value);
@@ -262,7 +278,11 @@ static class Commands
         if (v == null || v is UnityEngine.Object && (UnityEngine.Object)v == null) return "null";
         if (v is string || v is UnityEngine.Object) return v.ToString();
         if (v is IDictionary)
-            return "{" + string.Join(", ", ((IDictionary)v).Cast<DictionaryEntry>().Select(e => Format(e.Key) + ": " + Format(e.Value))) + "}";
+        {
+            var entries = new List<string>();
+            foreach (DictionaryEntry e in (IDictionary)v) entries.Add(Format(e.Key) + ": " + Format(e.Value));
+            return "{" + string.Join(", ", entries) + "}";
+        }
         if (v is IEnumerable) return "[" + string.Join(", ", ((IEnumerable)v).Cast<object>().Select(Format)) + "]";
         if (v is IFormattable) return ((IFormattable)v).ToString(null, Inv);
         return v.ToString();

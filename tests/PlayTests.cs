@@ -75,18 +75,23 @@ namespace Tests
                 PlaySteps.Kick("GoodEarly"), sc,                          // last charge
                 PlaySteps.Show("BoostItemManager.shieldCountObj.activeSelf", "BoostItemManager.itemInfos[2].IsUse"),
                 PlaySteps.Kick("GoodEarly"), sc, "show " + Velocity,
-                "set TouchManager.isAutoMode true", "trigger Judge Ball", "trigger Perfect Ball", sc,
-                "set TouchManager.isAutoMode false", "set ShopManager.curCostume 1", "set ShopManager.costumeType SPECIAL",
-                PlaySteps.Kick(), sc, PlaySteps.Kick("GoodLate"), sc));
+                "set TouchManager.isAutoMode true", "trigger Judge Ball", "trigger Perfect Ball", sc));
             Assert.Equal("3", s.Show("BoostItemManager.curshieldCount"));
             Assert.Equal(new[] { "True", "False" }, s.Shows("BoostItemManager.shieldCountObj.activeSelf"));
             Assert.Equal("x2", s.Show("BoostItemManager.shieldCountText.text"));
             Assert.Equal("False", s.Show("BoostItemManager.itemInfos[2].IsUse"));
             Assert.Equal("True", s.Show("TouchManager.isCanTouch"));
             Assert.Equal("True", s.Show("TouchManager.isMiss"));
-            Assert.Equal(new[] { "0", "10", "10", "20", "30", "40", "50", "70", "90" }, s.Shows(Score));
-            Assert.Equal(new[] { "0", "1", "1", "2", "3", "0", "1", "2", "0" }, s.Shows(Combo));
+            Assert.Equal(new[] { "0", "10", "10", "20", "30", "40", "50" }, s.Shows(Score));
+            Assert.Equal(new[] { "0", "1", "1", "2", "3", "0", "1" }, s.Shows(Combo));
             Assert.Equal("(8.00, 6.00)", s.Show(Velocity));
+            s.NoException();
+
+            // the super costume, bought before and worn on load, doubles every kick
+            StartKit.Seed(s, "RW_SpecialShopData", "supersaiyan", "True");
+            s.Launch(PlaySteps.Cmds(PlaySteps.Title, PlaySteps.Start, PlaySteps.Kick(), sc, PlaySteps.Kick("GoodLate"), sc));
+            Assert.Equal(new[] { "20", "40" }, s.Shows(Score));
+            Assert.Equal(new[] { "1", "0" }, s.Shows(Combo));
             s.NoException();
         }
 
@@ -185,30 +190,37 @@ namespace Tests
                 PlaySteps.Digits(2), PlaySteps.Kick(), pay, "trigger Ball Boss1", pay,
                 PlaySteps.Show(hp, "Boss1.EnemyStat.hpBarObj.activeSelf", "EnemyManager.curStage", "EnemyManager.cha1Speed", "GameManager.isBossAppear",
                     "BGMManager.bossAudioSource.isPlaying", "BGMManager.audioSource.clip", "BGMManager.audioSource.isPlaying"),
-                PlaySteps.Show(Enumerable.Range(0, 3).Select(i => $"BonusManager.bonusStats[2].spriteRenderers[{i}].sprite").ToArray()),
-                // next run: the x2 damage costume and the boss-clear boost
-                "call GameManager.ReStart", "frames 2", "call GameManager.GetCoin 200", "call BoostItemManager.SetUse 0",
-                "set ShopManager.curCostume 0", "set ShopManager.costumeType SPECIAL", PlaySteps.Start, "wait 12.5",
-                "trigger EnemyChecker Boss1", PlaySteps.Hit("Boss1"), "show " + hp, PlaySteps.Hit("Boss1"), "show " + hp,
-                PlaySteps.Kick(), pay, "trigger Ball Boss1", pay, PlaySteps.Show(hp, "BoostItemManager.boostEffectObjs[0].activeSelf", "EnemyManager.curStage")));
+                PlaySteps.Show(Enumerable.Range(0, 3).Select(i => $"BonusManager.bonusStats[2].spriteRenderers[{i}].sprite").ToArray())));
             Assert.True(s.Logged("play bgm - boss"), s.Tail);
-            Assert.Equal(new[] { "5", "0", "3", "1", "0" }, s.Shows(hp));
+            Assert.Equal(new[] { "5", "0" }, s.Shows(hp));
             Assert.Equal(new[] { "True", "False" }, s.Shows("Boss1.EnemyStat.hpBarObj.activeSelf"));
             Assert.Equal(new[] { "True", "False" }, s.Shows("BGMManager.bossAudioSource.isPlaying"));
             Assert.Equal(new[] { "(-2.50, 0.00)", "(-3.00, 0.00)", "(-6.00, 0.00)" }, s.Shows(v));  // faster when hurt
             Assert.Equal("(0.80, 0.61, 1.00)", s.Show("Boss1.EnemyStat.hpObj.transform.localScale"));
             Assert.Equal(new[] { "True", "False" }, s.Shows("GameManager.isBossAppear"));
             int[] pts = s.Shows(score).Select(int.Parse).ToArray(), coins = s.Shows(coin).Select(int.Parse).ToArray();
-            Assert.Equal(new[] { 100, 200 }, new[] { pts[1] - pts[0], pts[3] - pts[2] });
-            Assert.Equal(new[] { 6, 6 }, new[] { coins[1] - coins[0], coins[3] - coins[2] });  // 1 for the hit + 5 for the kill
-            Assert.Equal(new[] { "2", "2" }, s.Shows("EnemyManager.curStage"));
+            Assert.Equal(100, pts[1] - pts[0]);
+            Assert.Equal(6, coins[1] - coins[0]);  // 1 for the hit + 5 for the kill
+            Assert.Equal("2", s.Show("EnemyManager.curStage"));
             Assert.Equal("-3.5", s.Show("EnemyManager.cha1Speed"));
             Assert.StartsWith("baceClip", s.Show("BGMManager.audioSource.clip"));
             Assert.Equal("True", s.Show("BGMManager.audioSource.isPlaying"));
             Assert.Equal(new[] { "n1", "n0", "n0" }, Enumerable.Range(0, 3).Select(i => s.Show($"BonusManager.bonusStats[2].spriteRenderers[{i}].sprite").Split(' ')[0]));
-            Assert.Equal("True", s.Show("BoostItemManager.boostEffectObjs[0].activeSelf"));
             Assert.Equal("True", s.Saved("RW_SaveData", "kill_boss_1"));
             Assert.True(s.Logged("Achievement unlocked"), s.Tail);
+            s.NoException();
+
+            // next run: the x2 damage costume, bought before and worn on load, and the boss-clear boost
+            StartKit.Seed(s, "RW_SpecialShopData", "manager", "True");
+            s.Launch(PlaySteps.Cmds(PlaySteps.Title, "call GameManager.GetCoin 200", "call BoostItemManager.SetUse 0", PlaySteps.Start, "wait 12.5",
+                "trigger EnemyChecker Boss1", PlaySteps.Hit("Boss1"), "show " + hp, PlaySteps.Hit("Boss1"), "show " + hp,
+                PlaySteps.Kick(), pay, "trigger Ball Boss1", pay, PlaySteps.Show(hp, "BoostItemManager.boostEffectObjs[0].activeSelf", "EnemyManager.curStage")));
+            Assert.Equal(new[] { "3", "1", "0" }, s.Shows(hp));
+            pts = s.Shows(score).Select(int.Parse).ToArray(); coins = s.Shows(coin).Select(int.Parse).ToArray();
+            Assert.Equal(200, pts[1] - pts[0]);
+            Assert.Equal(6, coins[1] - coins[0]);
+            Assert.Equal("True", s.Show("BoostItemManager.boostEffectObjs[0].activeSelf"));
+            Assert.Equal("2", s.Show("EnemyManager.curStage"));
             s.NoException();
         }
 

@@ -211,11 +211,14 @@ namespace Tests
             using var s = Device();
             s.Go(Title, "call UIManager.BuyNoAds", "show UIManager.loadingObj.activeSelf", "show PopupManager.isBlockBackKey",
                 "call UIManager.ShowShopPopup", "call ShopManager.ClickSpecialItem 0", "show UIManager.loadingObj.activeSelf",
-                "show UIManager.noAdsButtonObj.activeSelf", "show UIManager.proVersionObj.activeSelf", "show ShopManager.costumeType");
+                // the host reaches no paid item past the store
+                "call IAPManager.NoAds true", "call ShopManager.BuyCashSpecialItem " + ProductAssets.COACH_PRODUCT_ID,
+                "set ShopManager.costumeType SPECIAL", "show UIManager.noAdsButtonObj.activeSelf", "show UIManager.proVersionObj.activeSelf", "show ShopManager.costumeType");
             Assert.Equal(2, s.Count("[Log] [IAPManager] onMarketPurchaseStarted"));
             Assert.True(s.Logged("Store: purchase of " + ProductAssets.NO_ADS_PRODUCT_ID + " not paid"), s.Tail);
             Assert.True(s.Logged("Store: purchase of " + ProductAssets.COACH_PRODUCT_ID + " not paid"), s.Tail);
             Assert.DoesNotContain("[Log] [IAPManager] onMarketPurchase", s.Lines);
+            Assert.Equal(3, s.Count("[Host] refused: "));
             Assert.Equal(new[] { "False", "False" }, s.Shows("UIManager.loadingObj.activeSelf"));
             Assert.Equal("False", s.Show("PopupManager.isBlockBackKey"));
             Assert.Equal("True", s.Show("UIManager.noAdsButtonObj.activeSelf"));
