@@ -66,7 +66,8 @@ public class AdColonyManager : MonoBehaviour, IVideoAds
     public void Show(System.Action<bool> callback = null)
     {
         AdColony.VideoFinishedWithInfoDelegate onVideoFinishedWithInfo = null;
-        // One-shot handler: it unsubscribes itself and reports true when the video finishes.
+        // One-shot handler: it unsubscribes itself and reports true when the video finishes. When no
+        // video becomes available, the callback given to CoShow unsubscribes it before reporting.
         onVideoFinishedWithInfo = (info) => {
             AdColony.OnVideoFinishedWithInfo -= onVideoFinishedWithInfo;
             if (callback != null) callback(true);
@@ -74,7 +75,10 @@ public class AdColonyManager : MonoBehaviour, IVideoAds
         AdColony.OnVideoFinishedWithInfo += onVideoFinishedWithInfo;
 
         // Runs on the registered instance, not necessarily this component.
-        instance.StartCoroutine(instance.CoShow(callback));
+        instance.StartCoroutine(instance.CoShow((result) => {
+            AdColony.OnVideoFinishedWithInfo -= onVideoFinishedWithInfo;
+            if (callback != null) callback(result);
+        }));
     }
 
     private IEnumerator CoShow(System.Action<bool> callback)

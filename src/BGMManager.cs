@@ -62,6 +62,7 @@ public class BGMManager : MonoBehaviour
 				nowPlayType = NowPlayType.BACE;
 				audioSource.clip = baceClip;
 				audioSource.time = 0f;
+				audioSource.loop = true;
 				audioSource.Play();
 				if( UIManager.isSoundOnOff == false ){
 					audioSource.volume = 0f;
@@ -73,6 +74,7 @@ public class BGMManager : MonoBehaviour
 				Debug.Log( "play bgm - ingame" );
 				nowPlayType = NowPlayType.FIRST_INGAME;
 				audioSource.clip = firstIngameClip;
+				audioSource.loop = true;
 				audioSource.Play();
 				if( UIManager.isSoundOnOff == false ){
 					audioSource.volume = 0f;

@@ -232,9 +232,9 @@ public class BallManager : MonoBehaviour {
 		}else if( posX < 2.2f ){
 			speed = area2Speed;
 		}else if( posX < 4.4f ){
-			speed = area2Speed;
-		}else if( posX < 6.6f ){
 			speed = area3Speed;
+		}else if( posX < 6.6f ){
+			speed = area4Speed;
 		}else{
 			speed = area5Speed;
 		}

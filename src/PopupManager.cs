@@ -467,9 +467,8 @@ public class PopupManager : MonoBehaviour {
       _nowTime = System.DateTime.Now;
       _compareTime = _nowTime - _pauseTime;
 
-      // TimeSpan.Hours is only the hours part (0 to 23), so a gap of 1 day and 1 hour gives 1 and
-      // does not reset here.
-      if (_compareTime.Hours >= 3) {
+      // Three hours or more away, days included, resets the in-house ad flag and the death count.
+      if (_compareTime.TotalHours >= 3) {
         
         PlayerPrefs.SetString ("InHouseAd", "False");
         

@@ -69,8 +69,9 @@ public class ProfileLoader : MonoBehaviour
 					deferred.Resolve(profile);
 				}
 				else {
-					// An empty or null result rejects the promise. The slot then stays connecting
-					// and keeps its placeholder.
+					// An empty or null result rejects the promise. The slot keeps its placeholder
+					// but is no longer connecting, so the next LoadProfile for it fetches again.
+					this.isConnectingProfiles[userIndex] = false;
 					deferred.Reject();
 				}
 			});
@@ -116,18 +117,24 @@ public class ProfileLoader : MonoBehaviour
 		isConnectingMyProfile = true;
 		Debug.Log ("ProfileLoader > connecting...");
 
+		// An empty or null result, e.g. while offline, clears the flag so that a later call asks
+		// again.
 		Social.LoadUsers (new string[] { userId }, (IUserProfile[] profile) => {
-			StartCoroutine(CoLoadMyProfile(profile[0]));});
+			if (profile != null && profile.Length > 0) StartCoroutine(CoLoadMyProfile(profile[0]));
+			else isConnectingMyProfile = false;});
 	}
 
 	IEnumerator CoLoadMyProfile (IUserProfile profile)
 	{
-		// Waits with no limit until the platform fills in the image.
-		while(profile.image == null)
+		// Waits for the image as the ranking slots do, up to 10 tries of 0.5 s. Without it the
+		// name is still set and the default image stays.
+		int waitCount = 0;
+		while(profile.image == null && waitCount++ < 10)
 			yield return new WaitForSeconds (0.5f);
 
 		isConnectingMyProfile = false;
 		myName = profile.userName;
+		if (profile.image == null) yield break;
 		isDefaultImage = false;
 		
 		Texture2D profileTexture = profile.image;

@@ -48,11 +48,12 @@ public class UnScaledTimeParticle : MonoBehaviour
         {
             delTime += Time.unscaledDeltaTime;
 
-            // Advances by the real time since the last frame. Passing false for restart keeps each
-            // step adding to the current state.
+            // Advances by the real time since the last frame. The list already holds every child,
+            // so each system is advanced alone; false for restart keeps each step adding to the
+            // current state.
             float deltaTime = (float)(Time.realtimeSinceStartup - (float)lastTime);
             for (int i = 0; i < particles.Length; i++)
-                particles[i].Simulate(deltaTime, true, false);
+                particles[i].Simulate(deltaTime, false, false);
 
             lastTime = Time.realtimeSinceStartup;
             yield return null;

@@ -186,7 +186,8 @@ namespace Tests
                 PlaySteps.Show(hp, "Boss1.EnemyStat.hpBarObj.activeSelf", "BGMManager.bossAudioSource.isPlaying", v),
                 "trigger EnemyChecker Boss1", "show GameManager.isBossAppear",
                 PlaySteps.Hit("Boss1"), "show Boss1.EnemyStat.hpObj.transform.localScale", "wait 0.2", "show " + v,
-                PlaySteps.Hit("Boss1"), PlaySteps.Hit("Boss1"), PlaySteps.Hit("Boss1"), "wait 0.2", "show " + v,
+                PlaySteps.Kick(), "set Ball.transform.position 5,0,0", "trigger Ball Boss1", "show BallManager.bRigidbody.velocity",
+                PlaySteps.Hit("Boss1"), PlaySteps.Hit("Boss1"), "wait 0.2", "show " + v,
                 PlaySteps.Digits(2), PlaySteps.Kick(), pay, "trigger Ball Boss1", pay,
                 PlaySteps.Show(hp, "Boss1.EnemyStat.hpBarObj.activeSelf", "EnemyManager.curStage", "EnemyManager.cha1Speed", "GameManager.isBossAppear",
                     "BGMManager.bossAudioSource.isPlaying", "BGMManager.audioSource.clip", "BGMManager.audioSource.isPlaying"),
@@ -197,6 +198,7 @@ namespace Tests
             Assert.Equal(new[] { "True", "False" }, s.Shows("BGMManager.bossAudioSource.isPlaying"));
             Assert.Equal(new[] { "(-2.50, 0.00)", "(-3.00, 0.00)", "(-6.00, 0.00)" }, s.Shows(v));  // faster when hurt
             Assert.Equal("(0.80, 0.61, 1.00)", s.Show("Boss1.EnemyStat.hpObj.transform.localScale"));
+            Assert.Equal(-10.82f, PlaySteps.Num(s.Show("BallManager.bRigidbody.velocity")));  // hit at x 5: the fourth band's flight time
             Assert.Equal(new[] { "True", "False" }, s.Shows("GameManager.isBossAppear"));
             int[] pts = s.Shows(score).Select(int.Parse).ToArray(), coins = s.Shows(coin).Select(int.Parse).ToArray();
             Assert.Equal(100, pts[1] - pts[0]);
@@ -364,6 +366,24 @@ namespace Tests
             Assert.Equal(new[] { "False", "False" }, s.Shows("UIManager.loadingObj.activeSelf"));
             Assert.Equal(new[] { "False", "False" }, s.Shows("PopupManager.isBlockBackKey"));
             Assert.Equal(new[] { "False", "False" }, s.Shows("AudioListener.pause"));
+            s.NoException();
+        }
+
+        [Fact]
+        public void SalesmanAd_AnAdThatFoundNoVideoPaysNothingWhenALaterOneFinishes()
+        {
+            using var s = new Session();
+            var steps = new List<object> {
+                (Action<InProcess>)(c => c.Internal("AppLovin", "fill", false)), (Action<InProcess>)(c => c.Internal("AdColony", "fill", false)) };
+            steps.AddRange(PlaySteps.Cmds(PlaySteps.Title, PlaySteps.Start, "frames 1", "trigger Judge Ball", "trigger Stumble Ball", "wait 1.5",
+                "call UIManager.ShowSalesmanAd", "wait 3", "show PopupManager.noAdsPopupObj.activeSelf", "call PopupManager.ClosePopup"));
+            steps.Add((Action<InProcess>)(c => c.Internal("AdColony", "fill", true)));
+            steps.AddRange(PlaySteps.Cmds("frames 2", "call UIManager.ShowSalesmanAd", "wait 3", "show UIManager.coinText.text"));
+            InProcess.Launch(s, steps.ToArray());
+            Assert.Equal("True", s.Show("PopupManager.noAdsPopupObj.activeSelf"));
+            Assert.Equal(1, s.Count("AdColony video shown"));
+            Assert.Equal("100", s.Show("UIManager.coinText.text"));  // the failed first ad pays nothing
+            Assert.Equal("100", s.Saved("RW_SaveData", "coin"));
             s.NoException();
         }
     }

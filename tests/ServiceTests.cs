@@ -359,6 +359,7 @@ namespace Tests
         }
     }
 
+    [Collection("InProcess")]
     public class ServiceRankingTests
     {
         [Fact]
@@ -429,6 +430,19 @@ namespace Tests
             // the pictures load one after another, in row order
             var loaded = s.Lines.Where(l => l.StartsWith("[Log] name ==>")).Select(l => l.Split(' ').Last()).ToArray();
             Assert.Equal(new[] { "Bo", "Cy", "Di", "Ed", "Fu" }, loaded);
+            s.NoException();
+        }
+
+        [Fact]
+        public void Ranking_ARowWhoseUserIsNotFoundIsFetchedAgainOnTheNextOpening()
+        {
+            using var s = Device("high_score", "5");
+            Rivals(s, ("r1", "Aki", 900), ("r2", "Bo", 12));
+            string board = Path.Combine(s.Device, "leaderboard.tsv"), bo = File.ReadAllLines(board)[1];
+            string[] open = { "call RankingManager.ClickRankingButton", "show RankingManager.idTexts[1].text", "call PopupManager.ClosePopup" };
+            InProcess.Launch(s, Flat(Session.Api22, Title).Append<object>((Action<InProcess>)(_ => File.WriteAllLines(board, File.ReadAllLines(board).Where(l => l != bo))))
+                .Concat(open).Append((Action<InProcess>)(_ => File.AppendAllLines(board, new[] { bo }))).Concat(open).ToArray());
+            Assert.Equal(new[] { "Loading...", "Bo" }, s.Shows("RankingManager.idTexts[1].text"));
             s.NoException();
         }
     }

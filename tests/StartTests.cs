@@ -87,6 +87,22 @@ namespace Tests
         }
 
         [Fact]
+        public void Rule_MergeReadsAFileEndingWithANewlineAndKeepsSavedRowsTheSheetLacks()
+        {
+            using var s = new Session();
+            string costumes = StartKit.Layout("RW_CostumeData", "normal", "On", "germany", "True");
+            string balls = StartKit.Layout("RW_BallShopData", "normal", "On", "ball2", "True"), extraRow = "\nOn\tOff\tTrue\tOff\tOff\tOff\tOff";
+            s.Write("RW_CostumeData.macaron", costumes + "\n");
+            s.Write("RW_BallShopData.macaron", balls + extraRow);
+            StartKit.Title(s, "show ShopManager.curCostume", "show ShopManager.curBall");
+            s.NoException();
+            Assert.Equal(costumes, StartKit.Stored(s, "RW_CostumeData"));
+            Assert.Equal(balls + extraRow, StartKit.Stored(s, "RW_BallShopData"));
+            Assert.Equal("1", s.Show("ShopManager.curCostume"));
+            Assert.Equal("2", s.Show("ShopManager.curBall"));
+        }
+
+        [Fact]
         public void Job03_OldSavesMoveIntoTheStoreOnceAndAreDeleted()
         {
             using var s = new Session();

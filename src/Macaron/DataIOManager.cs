@@ -49,10 +49,10 @@ namespace Macaron
                         var resourceKeyCount = GetKeyCountFromResources(dbList[i]);
                         var resourceDataCount = GetDataCountFromResources(dbList[i]);
 
-                        // Only a change in keys plus lines triggers a merge. For example, 3 keys
-                        // and 2 lines gives 5. An edit to bundled values alone leaves the saved
-                        // file as is, so the player's values survive.
-                        if (tsvKeyCount + tsvDataCount != resourceKeyCount + resourceDataCount)
+                        // Only a change in the key count or the line count triggers a merge. An
+                        // edit to bundled values alone leaves the saved file as is, so the player's
+                        // values survive.
+                        if (tsvKeyCount != resourceKeyCount || tsvDataCount != resourceDataCount)
                         {
                             // Read the saved values before the delete below, because the delete
                             // removes the only copy of the player's data.
@@ -199,11 +199,12 @@ namespace Macaron
         private static DataSheet MergeData(DataSheet _oldDataSheet, DataSheet _newDataSheet)
         {
             // DataSheet is a struct holding references, so this copy shares rows with
-            // _newDataSheet, and the loop below edits those rows in place. Every row index of the
-            // old sheet must also exist in the new sheet, or the indexer throws.
+            // _newDataSheet, and the loop below edits those rows in place. A row that only the old
+            // sheet has is added; its keys that only the new layout has are written empty.
             DataSheet _mergedDataSheet = _newDataSheet;
             for (int i = 0; i < _oldDataSheet._data.Count; i++)
             {
+                if (!_mergedDataSheet._data.ContainsKey(i)) _mergedDataSheet._data.Add(i, new Hashtable());
                 for (int j = 0; j < _oldDataSheet._keyList.Count; j++)
                 {
                     _mergedDataSheet._data[i][_oldDataSheet._keyList[j]] = _oldDataSheet._data[i][_oldDataSheet._keyList[j]];
@@ -235,6 +236,9 @@ namespace Macaron
                 }
                 else
                 {
+                    // An empty last line, as in a file that ends with a newline, is no row.
+                    if (i == array.Length - 1 && array[i].Length == 0) break;
+
                     Hashtable _hashtable = new Hashtable();
 
                     string[] value = array[i].Split('\t');
@@ -246,8 +250,7 @@ namespace Macaron
                     }
 
                     // Row keys start at 0 for the first line after the header. Each such line
-                    // needs at least as many tab fields as there are keys; a shorter line,
-                    // including an empty last line in a sheet with more than one key, throws.
+                    // needs at least as many tab fields as there are keys; a shorter line throws.
                     _sDictionary.Add(i - 1, _hashtable);
                 }
             }
@@ -305,6 +308,7 @@ namespace Macaron
             MD5CryptoServiceProvider md5 = new MD5CryptoServiceProvider();
 
             byte[] hash = md5.ComputeHash(_bytes);
+            md5.Clear();
 
             StringBuilder hashCode = new StringBuilder();
             for (int i = 0; i < hash.Length; i++)
