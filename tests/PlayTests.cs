@@ -375,7 +375,7 @@ namespace Tests
             using var s = new Session();
             var steps = new List<object> {
                 (Action<InProcess>)(c => c.Internal("AppLovin", "fill", false)), (Action<InProcess>)(c => c.Internal("AdColony", "fill", false)) };
-            steps.AddRange(PlaySteps.Cmds(PlaySteps.Title, PlaySteps.Start, "frames 1", "trigger Judge Ball", "trigger Stumble Ball", "wait 1.5",
+            steps.AddRange(PlaySteps.Cmds(PlaySteps.Title, PlaySteps.Start, "frames 1", ServiceKit.Over,
                 "call UIManager.ShowSalesmanAd", "wait 3", "show PopupManager.noAdsPopupObj.activeSelf", "call PopupManager.ClosePopup"));
             steps.Add((Action<InProcess>)(c => c.Internal("AdColony", "fill", true)));
             steps.AddRange(PlaySteps.Cmds("frames 2", "call UIManager.ShowSalesmanAd", "wait 3", "show UIManager.coinText.text"));
