@@ -19,27 +19,21 @@ public class AdColonyManager : MonoBehaviour, IVideoAds
     static public string appVersion {
         get
         {
-            string _appVersion = string.Empty;
-            _appVersion = "1.0";
-            return _appVersion;
+            return "1.0";
         }
         private set { }
     }
 
     static public string appId {
         get {
-            string _appId = string.Empty;
-            _appId = "YOUR_ADCOLONY_APP_ID";
-            return _appId;
+            return "YOUR_ADCOLONY_APP_ID";
         }
         private set { }
     }
 
     static public string zoneId {
         get {
-            string _zoneId = string.Empty;
-            _zoneId = "YOUR_ADCOLONY_ZONE_ID";
-            return _zoneId;
+            return "YOUR_ADCOLONY_ZONE_ID";
         }
         private set { }
     }

@@ -177,10 +177,9 @@ public class BoostItemManager : MonoBehaviour
 	{
 		const bool ACTIVE = true;
 
-		bool temp = isActive;
-		if( temp == false ){
+		if( isActive == false ){
 			boostEffectObjs[ ( int )type ].SetActive( false );
-		}else if( temp == ACTIVE ){ // Active가 true이면 껐다뤠서 이펙트 재생
+		}else if( isActive == ACTIVE ){ // Active가 true이면 껐다뤠서 이펙트 재생
 			boostEffectObjs[ ( int )type ].SetActive( false );
 			boostEffectObjs[ ( int )type ].SetActive( true );
 		}

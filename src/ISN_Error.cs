@@ -15,7 +15,7 @@ public class ISN_Error {
         // Description "Timeout".
         string[] data = errorData.Split('|');
         _Code = System.Convert.ToInt32(data[0]);
-        _Description = System.Convert.ToString(data[1]);
+        _Description = data[1];
     }
     //--------------------------------------
     //  GET/SET

@@ -82,8 +82,6 @@ public class PopupManager : MonoBehaviour {
 
   void Update () {
 
-    bool isPopupTrue = true;
-
     // The Android back key maps to Escape; K gives the same behaviour when testing in the editor.
     if (Input.GetKeyDown (KeyCode.Escape) || Input.GetKeyDown (KeyCode.K)) {
 
@@ -92,7 +90,7 @@ public class PopupManager : MonoBehaviour {
 
       // With no popup open, back first collapses the expanded menu, then pauses a running game,
       // and otherwise asks to exit. With a popup open, it closes the top one.
-      if (isShowPopup != isPopupTrue) {
+      if (!isShowPopup) {
 
         if (UIManager.instance.CheckExpandMenu ()) {
 
@@ -111,7 +109,7 @@ public class PopupManager : MonoBehaviour {
           }
         }
       }
-      else if (isShowPopup == isPopupTrue) {
+      else {
         ClosePopup ();
       }
     }
@@ -423,11 +421,9 @@ public class PopupManager : MonoBehaviour {
   /// </summary>
   void OnApplicationPause (bool pauseStatus) {
     
-    bool isPopupTrue = true;
-
     if (pauseStatus) {
       
-      if (isShowPopup != isPopupTrue) {
+      if (!isShowPopup) {
         
         if (TouchManager.instance.GetIsGameStart () &&
           !TouchManager.instance.IsGameEnd) {
@@ -435,7 +431,7 @@ public class PopupManager : MonoBehaviour {
           OpenPopup (PopupType.EXIT);
         }
       }
-      else if(isShowPopup == isPopupTrue) {
+      else {
         
         if(curPopupType == PopupType.RATING) {
           

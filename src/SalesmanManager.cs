@@ -119,10 +119,7 @@ public class SalesmanManager : MonoBehaviour {
 
 	//ゲームの一時停止コール
 	public void OnApplicationPause (bool isPause) {
-		bool pauseBool = true;
-		bool checkBool = isPause;
-		
-		switch (checkBool) {
+		switch (isPause) {
 		case false :
 			// Reinitialise only after a pause seen here, so the clock is resynced with the system
 			// time on resume.
@@ -132,13 +129,11 @@ public class SalesmanManager : MonoBehaviour {
 			}
 			break;
 		case true :
-			if(checkBool == pauseBool) {
-				this.isPause = true;
-				// Both loops stop while paused; the UI countdown is marked as not running.
-				StopCoroutine ("CoStartClock");
-				StopCoroutine ("CoRechargeTimer");
-				isRunningTimer = false;
-			}
+			this.isPause = true;
+			// Both loops stop while paused; the UI countdown is marked as not running.
+			StopCoroutine ("CoStartClock");
+			StopCoroutine ("CoRechargeTimer");
+			isRunningTimer = false;
 			break;
 		}
 	}

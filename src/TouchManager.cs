@@ -537,7 +537,7 @@ public class TouchManager : MonoBehaviour {
             yield return StartCoroutine(WaitForRealSeconds(1));
 
             //팝업 열리기 전 남은 코인에 따른 보유 코인 갱신and 복구에 필요한 코인 설정
-            needCoin = (100 * (int)EnemyManager.instance.curStage);
+            needCoin = (100 * EnemyManager.instance.curStage);
             blockCoinInContinuePopupText.text = string.Format("x {0}コインで\n  復活！", needCoin);
             // If the saved coins are below the price, the blocked-coin overlay is shown over the
             // coin option in the popup.
@@ -702,10 +702,9 @@ public class TouchManager : MonoBehaviour {
     IEnumerator CoSalesmanCheck() {
         yield return StartCoroutine(WaitForRealSeconds(1));
         //일단 오늘 등장했다는 여부 체크
-        bool _value = SalesmanManager.instance.AppearSalesman;
         // AppearSalesman true means the free salesman can still be offered today; false shows the
         // recharge timer instead.
-        switch (_value) {
+        switch (SalesmanManager.instance.AppearSalesman) {
             //오늘 무료판매원 한번 본 경우
             case false:
                 UIManager.instance.rechargeTimeObj.SetActive(true);

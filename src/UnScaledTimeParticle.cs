@@ -51,7 +51,7 @@ public class UnScaledTimeParticle : MonoBehaviour
             // Advances by the real time since the last frame. The list already holds every child,
             // so each system is advanced alone; false for restart keeps each step adding to the
             // current state.
-            float deltaTime = (float)(Time.realtimeSinceStartup - (float)lastTime);
+            float deltaTime = Time.realtimeSinceStartup - (float)lastTime;
             for (int i = 0; i < particles.Length; i++)
                 particles[i].Simulate(deltaTime, false, false);
 

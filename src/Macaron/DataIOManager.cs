@@ -18,13 +18,12 @@ namespace Macaron
 
         public static void InitData()
         {
-            bool isTsv = true;
             var dbList = GetDataSheetList();
             for (int i = 0; i < dbList.Length; i++)
             {
                 var isExist = CheckTSVExist(dbList[i]);
                 if (!isExist) CreateTSV(dbList[i]);
-                else if (isExist == isTsv)
+                else
                 {
                     if (dbList[i].StartsWith("R_"))
                     {
