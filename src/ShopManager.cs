@@ -301,10 +301,10 @@ public class ShopManager : MonoBehaviour {
                     case COSTUME_TYPE.SPECIAL:
                         DataIOUtil.SetSpecialShopData((E.SPECIALSHOPDATA_TYPE)curCostume, "False");
                         // Slot on the visible page is index % 4. Example: costume 6 is slot 2.
-                        int curShopPage0 = curCostume % 4;
-                        specialItemRectTrs[curShopPage0].SetParent(noChoiceRectTr);
-                        specialItemImages[curShopPage0].color = new Color32(150, 150, 150, 255);
-                        specialItemSunlightObjs[curShopPage0].SetActive(false);
+                        int originalPage = curCostume % 4;
+                        specialItemRectTrs[originalPage].SetParent(noChoiceRectTr);
+                        specialItemImages[originalPage].color = new Color32(150, 150, 150, 255);
+                        specialItemSunlightObjs[originalPage].SetActive(false);
                         break;
                     case COSTUME_TYPE.NORMAL:
                         DataIOUtil.SetCostumeData((E.COSTUMEDATA_TYPE)curCostume, "False");
@@ -462,10 +462,10 @@ public class ShopManager : MonoBehaviour {
                 switch (costumeType) {
                     case COSTUME_TYPE.SPECIAL:
                         DataIOUtil.SetSpecialShopData((E.SPECIALSHOPDATA_TYPE)curCostume, "False");
-                        int curShopPage0 = curCostume % 4;
-                        specialItemRectTrs[curShopPage0].SetParent(noChoiceRectTr);
-                        specialItemImages[curShopPage0].color = new Color32(150, 150, 150, 255);
-                        specialItemSunlightObjs[curShopPage0].SetActive(false);
+                        int originalPage = curCostume % 4;
+                        specialItemRectTrs[originalPage].SetParent(noChoiceRectTr);
+                        specialItemImages[originalPage].color = new Color32(150, 150, 150, 255);
+                        specialItemSunlightObjs[originalPage].SetActive(false);
                         break;
                     case COSTUME_TYPE.NORMAL:
                         DataIOUtil.SetCostumeData((E.COSTUMEDATA_TYPE)curCostume, "False");
@@ -551,10 +551,10 @@ public class ShopManager : MonoBehaviour {
         switch (costumeType) {
             case COSTUME_TYPE.SPECIAL:
                 DataIOUtil.SetSpecialShopData((E.SPECIALSHOPDATA_TYPE)curCostume, "False");
-                int curShopPage0 = curCostume % 4;
-                specialItemRectTrs[curShopPage0].SetParent(noChoiceRectTr);
-                specialItemImages[curShopPage0].color = new Color32(150, 150, 150, 255);
-                specialItemSunlightObjs[curShopPage0].SetActive(false);
+                int originalPage = curCostume % 4;
+                specialItemRectTrs[originalPage].SetParent(noChoiceRectTr);
+                specialItemImages[originalPage].color = new Color32(150, 150, 150, 255);
+                specialItemSunlightObjs[originalPage].SetActive(false);
                 break;
             case COSTUME_TYPE.NORMAL:
                 DataIOUtil.SetCostumeData((E.COSTUMEDATA_TYPE)curCostume, "False");
@@ -806,9 +806,9 @@ public class ShopManager : MonoBehaviour {
 
         // Slot of the previously equipped ball, taken as curBall % 8. The visuals changed here are
         // on the current page's slots.
-        int origianlPage = curBall % 8;
-        ballCheckObjs[origianlPage].SetActive(false);
-        lockerBallImages[origianlPage].color = new Color32(200, 200, 200, 255);
+        int originalPage = curBall % 8;
+        ballCheckObjs[originalPage].SetActive(false);
+        lockerBallImages[originalPage].color = new Color32(200, 200, 200, 255);
 
         curBall = ballIndex;
 
@@ -1013,9 +1013,9 @@ public class ShopManager : MonoBehaviour {
 
                 DataIOUtil.SetBallShopData((E.BALLSHOPDATA_TYPE)curBall, "False");
 
-                int origianlPage = curBall % 8;
-                ballCheckObjs[origianlPage].SetActive(false);
-                lockerBallImages[origianlPage].color = new Color32(200, 200, 200, 255);
+                int originalPage = curBall % 8;
+                ballCheckObjs[originalPage].SetActive(false);
+                lockerBallImages[originalPage].color = new Color32(200, 200, 200, 255);
 
                 curBall = ballIndex;
 

@@ -217,13 +217,13 @@ namespace Macaron
             _sDictionary = new SortedDictionary<int, Hashtable>();
             _keyList = new List<string>();
 
-            string[] array = _data.Split('\n');
+            string[] lines = _data.Split('\n');
 
-            for (int i = 0; i < array.Length; i++)
+            for (int i = 0; i < lines.Length; i++)
             {
                 if (i == 0)
                 {
-                    string[] _kList = array[i].Split('\t');
+                    string[] _kList = lines[i].Split('\t');
 
                     for (int j = 0; j < _kList.Length; j++)
                     {
@@ -236,11 +236,11 @@ namespace Macaron
                 else
                 {
                     // An empty last line, as in a file that ends with a newline, is no row.
-                    if (i == array.Length - 1 && array[i].Length == 0) break;
+                    if (i == lines.Length - 1 && lines[i].Length == 0) break;
 
                     Hashtable _hashtable = new Hashtable();
 
-                    string[] value = array[i].Split('\t');
+                    string[] value = lines[i].Split('\t');
 
                     for (int j = 0; j < _keyList.Count; j++)
                     {
@@ -275,8 +275,8 @@ namespace Macaron
 
             string s = BytesToString(data);
             // Counts lines including the header. For "a\tb\n1\t2" this gives 2.
-            string[] array = s.Split('\n');
-            return array.Length;
+            string[] lines = s.Split('\n');
+            return lines.Length;
         }
 
         private static int GetKeyCountFromTSV(string _fileName)
@@ -297,9 +297,9 @@ namespace Macaron
             byte[] data = GetBytesDataFromTSV(_fileName);
 
             string s = BytesToString(data);
-            string[] array = s.Split('\n');
+            string[] lines = s.Split('\n');
 
-            return array.Length;
+            return lines.Length;
         }
 
         private static string GetMD5HashCode(byte[] _bytes)
