@@ -72,7 +72,7 @@ public class BallManager : MonoBehaviour {
 			tManager.isShoot = false;
 
 			// 칠때는 남아있다가 다시 그릴ㄷ 때 사라짐
-			if( ShopManager.instance.curBall == 0 ){
+			if( ShopManager.instance.curBall == (int)E.BALL_TYPE.BASIC ){
 				tManager.SetHitBallEffect( transform.position.x );
 			}else{
 				BallEffectManager.instance.Hit( transform.position.x );

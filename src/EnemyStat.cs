@@ -158,9 +158,9 @@ public class EnemyStat : MonoBehaviour
                 break;
 
             case EnemyType.Boss1:
-                // A boss kill scores 200 with boost item 0 active, otherwise 100, and then
+                // A boss kill scores 200 with the boss clear bonus active, otherwise 100, and then
                 // restarts stage flow.
-                if (BoostItemManager.instance.itemInfos[0].IsUse)
+                if (BoostItemManager.instance.itemInfos[(int)BOOST_TYPE.BOSS_CLEAR_BONUS].IsUse)
                 {
                     GameManager.instance.RecordScore(200);
                     BoostItemManager.instance.SetBoostEffect(BOOST_TYPE.BOSS_CLEAR_BONUS, true);
@@ -178,7 +178,7 @@ public class EnemyStat : MonoBehaviour
                 break;
 
             case EnemyType.Boss2:
-                if (BoostItemManager.instance.itemInfos[0].IsUse)
+                if (BoostItemManager.instance.itemInfos[(int)BOOST_TYPE.BOSS_CLEAR_BONUS].IsUse)
                 {
                     GameManager.instance.RecordScore(200);
                     BoostItemManager.instance.SetBoostEffect(BOOST_TYPE.BOSS_CLEAR_BONUS, true);
@@ -196,7 +196,7 @@ public class EnemyStat : MonoBehaviour
                 break;
 
             case EnemyType.Boss3:
-                if (BoostItemManager.instance.itemInfos[0].IsUse)
+                if (BoostItemManager.instance.itemInfos[(int)BOOST_TYPE.BOSS_CLEAR_BONUS].IsUse)
                 {
                     GameManager.instance.RecordScore(200);
                     BoostItemManager.instance.SetBoostEffect(BOOST_TYPE.BOSS_CLEAR_BONUS, true);
@@ -214,7 +214,7 @@ public class EnemyStat : MonoBehaviour
                 break;
 
             case EnemyType.Boss4:
-                if (BoostItemManager.instance.itemInfos[0].IsUse)
+                if (BoostItemManager.instance.itemInfos[(int)BOOST_TYPE.BOSS_CLEAR_BONUS].IsUse)
                 {
                     GameManager.instance.RecordScore(200);
                     BoostItemManager.instance.SetBoostEffect(BOOST_TYPE.BOSS_CLEAR_BONUS, true);
@@ -330,9 +330,9 @@ public class EnemyStat : MonoBehaviour
     {
         bossHp--;
 
-        // With shop costume 0 each hit removes 2 hp, clamped at 0. For example, 1 hp becomes 0,
+        // With the manager costume each hit removes 2 hp, clamped at 0. For example, 1 hp becomes 0,
         // not -1, so the != 0 check below still ends the fight.
-        if(ShopManager.instance.curCostume == 0 && ShopManager.instance.costumeType == ShopManager.COSTUME_TYPE.SPECIAL)
+        if(ShopManager.instance.curCostume == (int)E.SPECIALSHOPDATA_TYPE.MANAGER && ShopManager.instance.costumeType == ShopManager.COSTUME_TYPE.SPECIAL)
         {
             bossHp--;
 
@@ -393,14 +393,14 @@ public class EnemyStat : MonoBehaviour
     {
         perfect = TouchManager.instance.perfectCount;
         // Adds 10 points per 3 perfects on a base of 10. For example, 7 perfects give 2*10+10 =
-        // 30. It caps at 70 from 18 perfects. Costume 1 adds 10 after the cap, so up to 80.
+        // 30. It caps at 70 from 18 perfects. The super saiyan costume adds 10 after the cap, so up to 80.
         int scoreByCombo = (perfect / 3) * 10;
         scoreByCombo += 10;
 
         if (scoreByCombo > 70)
             scoreByCombo = 70;
 
-        if(ShopManager.instance.curCostume == 1 && ShopManager.instance.costumeType == ShopManager.COSTUME_TYPE.SPECIAL)
+        if(ShopManager.instance.curCostume == (int)E.COSTUME_TYPE.SUPER_SAIYAN && ShopManager.instance.costumeType == ShopManager.COSTUME_TYPE.SPECIAL)
         {
             scoreByCombo +=10;
         }

@@ -185,10 +185,10 @@ public class TouchManager : MonoBehaviour {
         pauseButtonAnimator.Play("Down", -1, 0);
 
         //의상별 연출 처리
-        if (ShopManager.instance.curCostume == (int)E.COSTUME_TYPE.SUPER_SAIYAN && ShopManager.instance.costumeType == 0) {
+        if (ShopManager.instance.curCostume == (int)E.COSTUME_TYPE.SUPER_SAIYAN && ShopManager.instance.costumeType == ShopManager.COSTUME_TYPE.SPECIAL) {
             PlayerManager.instance.superSaiyanEnergyObj.SetActive(true);
         }
-        if (ShopManager.instance.curCostume == (int)E.COSTUME_TYPE.OVERHEAD && ShopManager.instance.costumeType == 0) {
+        if (ShopManager.instance.curCostume == (int)E.COSTUME_TYPE.OVERHEAD && ShopManager.instance.costumeType == ShopManager.COSTUME_TYPE.SPECIAL) {
             // With the overhead costume, the judging areas are moved to these fixed local
             // positions. Other costumes keep their scene positions.
             frontGoodArea.localPosition = new Vector3(0.38f, 0, 0);
@@ -368,8 +368,8 @@ public class TouchManager : MonoBehaviour {
 
         if (isPerfect) {
             //폭주볼 효과 점수증대
-            if(ShopManager.instance.curCostume == (int)E.COSTUME_TYPE.SUPER_SAIYAN && ShopManager.instance.costumeType == 0) {
-                // The super saiyan costume with costumeType 0 doubles the points per kick, 20
+            if(ShopManager.instance.curCostume == (int)E.COSTUME_TYPE.SUPER_SAIYAN && ShopManager.instance.costumeType == ShopManager.COSTUME_TYPE.SPECIAL) {
+                // The super saiyan costume with costumeType SPECIAL doubles the points per kick, 20
                 // instead of 10.
                 GameManager.instance.RecordScore(20);
             }
@@ -399,7 +399,7 @@ public class TouchManager : MonoBehaviour {
         }
         else if (isGoodEarly || isGoodLate) {
             //폭주볼 효과 점수증대 - Good에 대한 볼 이펙트 변화가 없으므로, 이 경우에 대한 효과는 설계상 사라짐.
-            if (ShopManager.instance.curCostume == (int)E.COSTUME_TYPE.SUPER_SAIYAN && ShopManager.instance.costumeType == 0) {
+            if (ShopManager.instance.curCostume == (int)E.COSTUME_TYPE.SUPER_SAIYAN && ShopManager.instance.costumeType == ShopManager.COSTUME_TYPE.SPECIAL) {
                 GameManager.instance.RecordScore(20);
             }
             else {
