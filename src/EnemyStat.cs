@@ -158,8 +158,8 @@ public class EnemyStat : MonoBehaviour
                 break;
 
             case EnemyType.Boss1:
-                // A boss kill scores 200 with the boss clear bonus active, otherwise 100, and then
-                // restarts stage flow.
+                // A boss kill scores 200 with the boss clear bonus active, otherwise 100, and
+                // then restarts stage flow.
                 if (BoostItemManager.instance.itemInfos[(int)BOOST_TYPE.BOSS_CLEAR_BONUS].IsUse)
                 {
                     GameManager.instance.RecordScore(200);
@@ -330,8 +330,8 @@ public class EnemyStat : MonoBehaviour
     {
         bossHp--;
 
-        // With the manager costume each hit removes 2 hp, clamped at 0. For example, 1 hp becomes 0,
-        // not -1, so the != 0 check below still ends the fight.
+        // With the manager costume each hit removes 2 hp, clamped at 0. For example, 1 hp becomes
+        // 0, not -1, so the != 0 check below still ends the fight.
         if(ShopManager.instance.curCostume == (int)E.SPECIALSHOPDATA_TYPE.MANAGER && ShopManager.instance.costumeType == ShopManager.COSTUME_TYPE.SPECIAL)
         {
             bossHp--;
@@ -393,7 +393,8 @@ public class EnemyStat : MonoBehaviour
     {
         perfect = TouchManager.instance.perfectCount;
         // Adds 10 points per 3 perfects on a base of 10. For example, 7 perfects give 2*10+10 =
-        // 30. It caps at 70 from 18 perfects. The super saiyan costume adds 10 after the cap, so up to 80.
+        // 30. It caps at 70 from 18 perfects. The super saiyan costume adds 10 after the cap, so
+        // up to 80.
         int scoreByCombo = (perfect / 3) * 10;
         scoreByCombo += 10;
 
